@@ -15,6 +15,7 @@ using System.Windows.Media.Animation;
 using System.Diagnostics;
 using System.Windows.Threading;
 using System.Windows.Media.Media3D;
+using Cartoonizer.ToolsLib;
 
 namespace PdfToWordConverter
 {
@@ -435,7 +436,7 @@ namespace PdfToWordConverter
                     {
                         StartProgressCallback(examplePdfFile);
 
-                        this.ConvertPdf(examplePdfFile, examplePdfFile.ActualFilePath, outFolder, tempPath, ocrTempPath);
+                        this.ConvertPdf(examplePdfFile, examplePdfFile.ActualFilePath, outFolder, tempPath, ocrTempPath, AskUsingOcr);
 
                         EndProgressCallback(examplePdfFile);
                     }
@@ -472,7 +473,7 @@ namespace PdfToWordConverter
                 file.CopyTo(Path.Combine(target.FullName, file.Name));
         }
 
-        private void ConvertPdf(PdfFile pdfFile, string imagePath, string outPath, string tempPath, string ocrTempPath)
+        private void ConvertPdf(PdfFile pdfFile, string imagePath, string outPath, string tempPath, string ocrTempPath, Action<PdfFile> askUsingOcr)
         {
             // A new PdfFocus instance is opened for each file.
             SautinSoft.PdfFocus f = new SautinSoft.PdfFocus();
@@ -487,7 +488,18 @@ namespace PdfToWordConverter
                 // OutType is the SelectedIndex of the Output combo box, so the values follow its
                 // item order: 0 Word, 1 Word alternative, 2 RTF, 3 layout text, 4 plain text, 5
                 // alternative text, 6 OCR, 7 TIFF. Reordering the items changes which branch runs.
-                if (pdfFile.OutType == 1)
+                // A PDF without text (a scan) gives no document: it is read by OCR if the user agrees.
+                pdfFile.UseOcr = false;
+                if (pdfFile.OutType < 6 && f.ToText().Trim().Length == 0)
+                {
+                    askUsingOcr(pdfFile);
+                }
+
+                if (pdfFile.UseOcr)
+                {
+                    OcrConverter.Convert(ocrTempPath, pdfFile.ActualFilePath, outPath);
+                }
+                else if (pdfFile.OutType == 1)
                 {
                     fileName = Path.GetFileNameWithoutExtension(pdfFile.ActualFilePath) + ".doc";
 
