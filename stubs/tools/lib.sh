@@ -18,10 +18,10 @@ tool() {
   local dir=$1 name=$2 program=$3; shift 3
   mkdir -p "$(dirname "$dir/$name")"
   cat > "$dir/$name" <<SCRIPT
-#!/bin/sh
+#!/bin/bash
 # Stand-in for the bundled Windows program $name: hands on to Debian's $program.
-for a do shift; set -- "\$@" "\$(printf '%s' "\$a" | tr '\\\\\\\\' '/')"; done
-exec $program $* "\$@"
+args=(); for a in "\$@"; do args+=("\${a//\\\\//}"); done
+exec $program $* "\${args[@]}"
 SCRIPT
   chmod +x "$dir/$name"
 }
