@@ -15,7 +15,7 @@ using Microsoft.Windows.Controls;
 using System.Threading.Tasks;
 using System.Reflection;
 using System.Windows.Threading;
-using Cartoonizer;
+using ImageCartoonizer;
 using CartoonArtBatch.Properties;
 
 namespace CartoonArtBatch

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Windows;
 using Cartoonizer.ToolsLib;
-using Cartoonizer.ToolsLib.OutputHandlers;
 using Microsoft.Win32;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -12,7 +11,6 @@ using System.Text;
 using Cartoonizer.ToolsLib.Controls;
 using System.Reflection;
 using System.Threading.Tasks;
-using Cartoonizer.ToolsLib.Properties;
 using System.Windows.Resources;
 
 namespace ImageCartoonizer
