@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using FXCartoonizer;
 using Xunit;
+using static Tests.Shared.Pictures;
 
 namespace FX.Tests
 {
@@ -97,24 +98,6 @@ namespace FX.Tests
             string copy = Path.Combine(tools, "before.png");
             File.Copy(picture, copy, true);
             return copy;
-        }
-
-        /// <summary>Mean difference per channel (0 to 255) of two pictures of the same size.</summary>
-        private static double Difference(string a, string b)
-        {
-            using (var x = new Bitmap(a))
-            using (var y = new Bitmap(b))
-            {
-                Assert.Equal(x.Size, y.Size);
-                double sum = 0;
-                for (int i = 0; i < x.Width; i++)
-                    for (int j = 0; j < x.Height; j++)
-                    {
-                        Color p = x.GetPixel(i, j), q = y.GetPixel(i, j);
-                        sum += Math.Abs(p.R - q.R) + Math.Abs(p.G - q.G) + Math.Abs(p.B - q.B);
-                    }
-                return sum / (3.0 * x.Width * x.Height);
-            }
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using ImageCartoonizerPremium;
 using Xunit;
+using static Tests.Shared.Pictures;
 
 namespace Premium.Tests
 {
@@ -103,24 +104,6 @@ namespace Premium.Tests
                 bitmap.Save(file, ImageFormat.Jpeg);
             }
             return file;
-        }
-
-        /// <summary>The mean difference of the colour channels, 0 to 255.</summary>
-        private static double Difference(string a, string b)
-        {
-            using (var x = new Bitmap(a))
-            using (var y = new Bitmap(b))
-            {
-                Assert.Equal(x.Size, y.Size);
-                double sum = 0;
-                for (int i = 0; i < x.Width; i++)
-                    for (int j = 0; j < x.Height; j++)
-                    {
-                        Color p = x.GetPixel(i, j), q = y.GetPixel(i, j);
-                        sum += Math.Abs(p.R - q.R) + Math.Abs(p.G - q.G) + Math.Abs(p.B - q.B);
-                    }
-                return sum / (3.0 * x.Width * x.Height);
-            }
         }
     }
 }
