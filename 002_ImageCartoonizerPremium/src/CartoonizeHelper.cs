@@ -196,20 +196,19 @@ namespace ImageCartoonizerPremium
             Size size = SizeOf(thumb);
 
             var filters = new Dictionary<string, int>();
-            for (int n = 0; n < 62; ++n)
+            for (int n = 0; n <= AFrogeHelper.FILTERS_COUNT; ++n)
                 filters.Add("e" + (2000 + n), 1000 + n);
 
             var colours = new Dictionary<string, int>();
-            for (int n = 0; n < 36; ++n)
-            {
+            for (int n = 0; n < AFrogeHelper.COLOR_EFFECTS_COUNT; ++n)
                 colours.Add("e" + (10001 + 2 * n), 2000 + n);
+            for (int n = 0; n < AFrogeHelper.INSTAGRAM_EFFECTS_COUNT; ++n)
                 colours.Add("e" + (10002 + 2 * n), 2100 + n);
-            }
 
             var frames = new Dictionary<string, int>();
-            for (int n = 0; n < 4; ++n)
+            for (int n = 0; n < AFrogeHelper.KIDS_FRAMES_COUNT; ++n)
                 frames.Add("e" + (10073 + n), 2200 + n);
-            for (int n = 0; n < 11; ++n)
+            for (int n = 0; n < AFrogeHelper.VARIOUS_FRAMES_COUNT; ++n)
                 frames.Add("e" + (10077 + n), 2300 + n);
 
             foreach (var group in new[] { EffectPreviews, filters, colours, frames })
