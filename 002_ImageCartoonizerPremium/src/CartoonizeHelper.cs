@@ -94,7 +94,8 @@ namespace ImageCartoonizerPremium
             var workFiles = new List<string> { input, result, work + "flat.png", work + "lines.png", work + "thumb.png" };
             try
             {
-                tools.Convert(file, "-auto-orient", input);
+                // The first frame only, as 8-bit, the range that the effects are set for.
+                tools.Convert(file + "[0]", "-auto-orient -depth 8", input);
                 Size size = SizeOf(input);
 
                 switch (effectId)

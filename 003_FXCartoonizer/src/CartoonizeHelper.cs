@@ -80,7 +80,8 @@ namespace FXCartoonizer
             // The effect buttons 101 to 117 run the effects 1 to 17 at double strength.
             int s = effectId > 100 && effectId < 200 ? 2 : 1;
 
-            tools.Convert(file, "-auto-orient", input);
+            // The first frame only, as 8-bit, the range that the effects are set for.
+            tools.Convert(file + "[0]", "-auto-orient -depth 8", input);
 
             switch (effectId)
             {

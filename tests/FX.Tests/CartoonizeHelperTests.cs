@@ -53,6 +53,21 @@ namespace FX.Tests
             Assert.True(Difference(picture, Path.GetTempPath() + "final_saved.jpg") < 4);
         }
 
+        [Fact]
+        public void SixteenBitPicture_OpensLikeItsEightBitCopy()
+        {
+            // A grainy picture, as a photo is: G'MIC's cartoon turns its 16-bit form black.
+            string deep = Path.Combine(tools, "deep.png"), eight = Path.Combine(tools, "eight.png");
+            var im = new Cartoonizer.ToolsLib.CartoonTools(tools, "ct.exe", "cpst.exe", "ca.exe", "ptce.exe");
+            im.Convert(picture, "+noise Gaussian -depth 16", deep);
+            im.Convert(deep, "-depth 8", eight);
+
+            CartoonizeHelper.CartoonizeImage(tools, eight, 0, Im);
+            CartoonizeHelper.CartoonizeImage(tools, deep, 0, Im);
+
+            Assert.True(Difference(eight, deep) < 4);
+        }
+
         [Theory]
         [InlineData(300, 40, 30)]
         [InlineData(303, 160, 120)]
