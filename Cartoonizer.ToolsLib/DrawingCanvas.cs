@@ -213,9 +213,9 @@ namespace Cartoonizer.ToolsLib
             Focus();
             dragStart = e.GetPosition(this);
             ClearBand();
-            if (tool == ToolType.Pointer)
+            Sticker hit = FindSticker(e.OriginalSource as DependencyObject);
+            if (tool == ToolType.Pointer || (tool == ToolType.Select && hit != null && hit.IsSelected))
             {
-                Sticker hit = FindSticker(e.OriginalSource as DependencyObject);
                 if (hit == null || !hit.IsSelected)
                     UnselectAll();
                 if (hit == null)
