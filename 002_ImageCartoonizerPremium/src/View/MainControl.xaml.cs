@@ -2171,9 +2171,14 @@ namespace ImageCartoonizerPremium.View
                 // later read from a disposed stream.
                 myBitmapImage.CacheOption = BitmapCacheOption.OnLoad;
                 myBitmapImage.EndInit();
-                Button b = (toolBox.Items[tVal] as Button);
-                Image i = (b.Content as Image);
-                i.Source = myBitmapImage;
+                // UpdateIcons calls this from pool threads: the frozen picture may cross to the
+                // control's thread, where the toolbox is touched.
+                myBitmapImage.Freeze();
+                Dispatcher.Invoke(new Action(() => {
+                    Button b = (toolBox.Items[tVal] as Button);
+                    Image i = (b.Content as Image);
+                    i.Source = myBitmapImage;
+                }));
             }
             MemoryManage.minimizeMemory();
         }
