@@ -493,6 +493,9 @@ namespace PdfToWordConverter
                 if (pdfFile.OutType < 6 && f.ToText().Trim().Length == 0)
                 {
                     askUsingOcr(pdfFile);
+                    // On No, nothing is written for this file.
+                    if (!pdfFile.UseOcr)
+                        return;
                 }
 
                 if (pdfFile.UseOcr)
