@@ -12,3 +12,6 @@ o="$out/Otool"
 tool "$o" convert.deb /usr/bin/tesseract '--tessdata-dir "$(dirname "$0")/tessdata"'
 mkdir -p "$o/tessdata"
 [ -s "$o/tessdata/eng.traineddata" ] || cp /usr/share/tesseract-ocr/*/tessdata/eng.traineddata "$o/tessdata/"
+
+# pdf.dll, the PDF2TXT text converter that MainWindow declares: stand-in stubs/pdfdll/pdf.c.
+[ "$out/pdf.dll" -nt "$here/../pdfdll/pdf.c" ] || gcc -shared -fPIC -O2 -o "$out/pdf.dll" "$here/../pdfdll/pdf.c"
