@@ -38,7 +38,7 @@ static int convert(char **args, const char *txt)
     fseek(f, 0, SEEK_END);
     long size = ftell(f);
     rewind(f);
-    char *text = malloc(size > 0 ? size : 1);
+    char *text = size >= 0 ? malloc(size + 1) : NULL;
     size = text ? (long)fread(text, 1, size, f) : -1;
     fclose(f);
     if (size < 0 || !(f = fopen(txt, "wb"))) {
