@@ -7,7 +7,10 @@ namespace Cartoonizer.ToolsLib
     {
         /// <summary>Click a sticker to select it, drag to move the selected stickers.</summary>
         Pointer,
-        /// <summary>Drag a rectangle to select the stickers it touches; drag a selected sticker to move the selection.</summary>
+        /// <summary>
+        /// Drag a rectangle to select the stickers it touches; drag a selected sticker to move the
+        /// selection.
+        /// </summary>
         Select,
         /// <summary>Drag a rectangle to cut the background down to it.</summary>
         Crop
