@@ -15,22 +15,31 @@ namespace PdfToWordConverter
             // it.
             ConvertToTiff(actualFileName, ocrTempPath);
 
-            Process p = new Process();
-            p.StartInfo.UseShellExecute = false;
-            p.StartInfo.RedirectStandardOutput = true;
-            p.StartInfo.RedirectStandardError = true;
-            p.StartInfo.CreateNoWindow = true;
-            p.StartInfo.FileName = ocrTempPath + @"\convert.exe";
-            p.StartInfo.Arguments = GetConvertArguments(Path.GetFileName(actualFileName), outPath, ocrTempPath);
-            p.Start();
-            // The timeout is in milliseconds, so 600000000 waits about 166 hours; output is
-            // redirected but never read.
-            p.WaitForExit(600000000);
-            //just to be sure
-            if (!p.HasExited)
+            using (Process p = new Process())
             {
-                p.Kill();
-                throw new Exception("Timeout");
+                p.StartInfo.UseShellExecute = false;
+                p.StartInfo.RedirectStandardOutput = true;
+                p.StartInfo.RedirectStandardError = true;
+                p.StartInfo.CreateNoWindow = true;
+                p.StartInfo.FileName = ocrTempPath + @"\convert.exe";
+                p.StartInfo.Arguments = GetConvertArguments(Path.GetFileName(actualFileName), outPath, ocrTempPath);
+                p.Start();
+                // Both pipes are drained while the tool runs, so it never blocks on a full one.
+                p.BeginOutputReadLine();
+                p.BeginErrorReadLine();
+                // The timeout is in milliseconds, so 600000000 waits about 166 hours.
+                p.WaitForExit(600000000);
+                //just to be sure
+                if (!p.HasExited)
+                {
+                    p.Kill();
+                    throw new Exception("Timeout");
+                }
+                // A failed tool (no TIFF for a PDF without pages) has written nothing.
+                if (p.ExitCode != 0)
+                {
+                    throw new Exception("OCR failed for " + Path.GetFileName(actualFileName) + " (exit code " + p.ExitCode + ")");
+                }
             }
         }
 
@@ -40,7 +49,7 @@ namespace PdfToWordConverter
             conv.Serial = "YOUR-PDFFOCUS-SERIAL";
             conv.OpenPdf(actualFileName);
             conv.ImageOptions.Dpi = 300;
-            // A PDF with no pages writes no TIFF, leaving the tool to look for a missing file.
+            // A PDF with no pages writes no TIFF, so the tool fails on the missing file.
             if (conv.PageCount > 0)
             {
                 var actualFileOnlyName = Path.GetFileNameWithoutExtension(actualFileName);

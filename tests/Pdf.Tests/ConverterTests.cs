@@ -58,6 +58,22 @@ namespace Pdf.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task OcrWaitsOutAChattyToolAndFailsWithAFailingOne()
+        {
+            string pdf = MakePdf("scan.pdf", 36, "QUICK BROWN FOX");
+            string ocrTemp = Stage(OcrConverter.GetExecutablePath(), "tessdata");
+
+            // A PDF without pages gives the tool no TIFF to read.
+            Assert.Throws<Exception>(() => OcrConverter.Convert(ocrTemp, MakePdf("empty.pdf", 36), _dir));
+
+            // A tool that writes more than a pipe holds before it ends.
+            File.WriteAllText(Path.Combine(ocrTemp, "convert.exe"), "#!/bin/sh\nhead -c 400000 /dev/zero | tr '\\0' x\nhead -c 400000 /dev/zero | tr '\\0' y >&2\n");
+            var run = System.Threading.Tasks.Task.Run(() => OcrConverter.Convert(ocrTemp, pdf, _dir));
+            Assert.Same(run, await System.Threading.Tasks.Task.WhenAny(run, System.Threading.Tasks.Task.Delay(TimeSpan.FromSeconds(60))));
+            await run;
+        }
+
+        [Fact]
         public void ConvertFileWritesEveryPage()
         {
             string pdf = MakePdf("doc.pdf", 12, "PageOne", "PageTwo", "PageThree");
