@@ -77,10 +77,10 @@ namespace CartoonArtBatch
                 defaultRect = new Rect(Left, Top, RestoreBounds.Width, RestoreBounds.Height);
                 // The primary screen's working area is used, so the window is sized to that screen
                 // with the taskbar area excluded.
-                this.Width = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width;
-                this.Height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height;
-                this.Left = 0;
-                this.Top = 0;
+                this.Width = SystemParameters.WorkArea.Width;
+                this.Height = SystemParameters.WorkArea.Height;
+                this.Left = SystemParameters.WorkArea.Left;
+                this.Top = SystemParameters.WorkArea.Top;
                 isMaximized = true;
 
                 // This swaps the maximize button for the restore button.

@@ -115,10 +115,10 @@ namespace CartoonArtBatch
                     // second click can put the window back. Sizing is done by hand to the primary
                     // screen's working area because the window has no system frame.
                     defaultRect = new Rect(this.Left, this.Top, this.RestoreBounds.Width, this.RestoreBounds.Height);
-                    this.Width = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width;
-                    this.Height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height;
-                    this.Left = 0;
-                    this.Top = 0;
+                    this.Width = SystemParameters.WorkArea.Width;
+                    this.Height = SystemParameters.WorkArea.Height;
+                    this.Left = SystemParameters.WorkArea.Left;
+                    this.Top = SystemParameters.WorkArea.Top;
                     isMaximized = true;
                     gdHeaderButtons.ColumnDefinitions[1].Width = new GridLength(0, GridUnitType.Star);
                     gdHeaderButtons.ColumnDefinitions[2].Width = new GridLength(1, GridUnitType.Star);

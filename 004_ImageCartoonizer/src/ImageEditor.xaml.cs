@@ -91,10 +91,10 @@ namespace ImageCartoonizer
                 // The size is taken from RestoreBounds, the position from Left and Top, so the
                 // un-maximise branch can return the window to where it was.
                 defaultRect = new Rect(Left, Top, RestoreBounds.Width, RestoreBounds.Height);
-                this.Width = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width;
-                this.Height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height;
-                this.Left = 0;
-                this.Top = 0;
+                this.Width = SystemParameters.WorkArea.Width;
+                this.Height = SystemParameters.WorkArea.Height;
+                this.Left = SystemParameters.WorkArea.Left;
+                this.Top = SystemParameters.WorkArea.Top;
                 isMaximized = true;
                 gdHeaderButtons.ColumnDefinitions[1].Width = new GridLength(0, GridUnitType.Star);
                 gdHeaderButtons.ColumnDefinitions[2].Width = new GridLength(1, GridUnitType.Star);

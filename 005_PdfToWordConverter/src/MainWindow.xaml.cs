@@ -125,10 +125,10 @@ namespace PdfToWordConverter
                 defaultRect = new Rect(this.Left, this.Top, this.RestoreBounds.Width, this.RestoreBounds.Height);
                 // Always fills the primary screen's working area, whichever screen the window is
                 // on.
-                this.Width = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width;
-                this.Height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height;
-                this.Left = 0;
-                this.Top = 0;
+                this.Width = SystemParameters.WorkArea.Width;
+                this.Height = SystemParameters.WorkArea.Height;
+                this.Left = SystemParameters.WorkArea.Left;
+                this.Top = SystemParameters.WorkArea.Top;
                 isMaximized = true;
 
                 gdHeaderButtons.ColumnDefinitions[1].Width = new GridLength(0, GridUnitType.Star);

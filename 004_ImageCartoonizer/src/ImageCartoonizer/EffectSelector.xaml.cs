@@ -64,10 +64,10 @@ namespace ImageCartoonizer
                 defaultRect = new Rect(this.Left, this.Top, this.RestoreBounds.Width, this.RestoreBounds.Height);
                 // The primary screen's working area leaves out the taskbar. WindowState stays
                 // Normal, so the window covers the screen without being maximized by the system.
-                this.Width = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width;
-                this.Height = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height;
-                this.Left = 0;
-                this.Top = 0;
+                this.Width = SystemParameters.WorkArea.Width;
+                this.Height = SystemParameters.WorkArea.Height;
+                this.Left = SystemParameters.WorkArea.Left;
+                this.Top = SystemParameters.WorkArea.Top;
                 isMaximized = true;
                 // Only the restore button shows while maximized, and the else branch swaps the
                 // columns back. btnMaximize and btnRestore share this handler, and isMaximized
