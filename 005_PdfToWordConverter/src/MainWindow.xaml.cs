@@ -246,15 +246,18 @@ namespace PdfToWordConverter
                 // The folder is read here on the UI thread because the background task must not
                 // touch the TextBox.
                 var outFolder = txtOutputPath.Text;
+                // A copy is converted, so clearing or removing files during the run does not
+                // change the list being enumerated. It is taken here, on the thread that changes
+                // the list.
+                var pdfFiles = new List<PdfFile>(_images);
 
                 Task.Factory.StartNew(() =>
                 {
+                    bool failed = false;
                     try
                     {
 
-                        // A copy is converted, so clearing or removing files during the run does
-                        // not change the list being enumerated.
-                        this.ProcessImages(new List<PdfFile>(_images), outFolder, percentComplete =>
+                        this.ProcessImages(pdfFiles, outFolder, percentComplete =>
                         {
                             this.StartProgressBar(percentComplete, () =>
                             {
@@ -319,7 +322,8 @@ namespace PdfToWordConverter
                     catch (Exception er)
                     {
                         // Any exception ends the remaining files of the batch; its message is
-                        // shown from the background thread.
+                        // shown from the background thread, and no success follows it.
+                        failed = true;
                         MessageBox.Show(er.Message);
                     }
 
@@ -327,7 +331,11 @@ namespace PdfToWordConverter
                     // page-limit note and the register dialog again.
                     this.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        if (Secure.Instance.IsRegistered == ApplicationStat.Registered)
+                        if (failed)
+                        {
+                            progressbartext.Visibility = System.Windows.Visibility.Hidden;
+                        }
+                        else if (Secure.Instance.IsRegistered == ApplicationStat.Registered)
                         {
                             MessageBox.Show("Converted successfully!", "Success ", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                             progressbartext.Visibility = System.Windows.Visibility.Hidden;
