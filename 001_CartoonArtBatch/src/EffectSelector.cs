@@ -126,9 +126,6 @@ namespace CartoonArtBatch
 
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
-            // DialogResult can only be set on a window opened with ShowDialog.
-            this.DialogResult = true;
-
             // Only toggles in this list can yield an effect. Keep it in step with the list in
             // ToggleButton_Checked.
             List<ToggleButton> lst = new List<ToggleButton>()
@@ -177,6 +174,9 @@ namespace CartoonArtBatch
                     // Tag carries the effect number, so Tag="13" gives 13. A non-integer Tag makes
                     // int.Parse throw.
                     this.effectType = int.Parse(y.Tag.ToString());
+                    // DialogResult can only be set on a window opened with ShowDialog. Setting it
+                    // closes the window, so it is set only once the choice is complete.
+                    this.DialogResult = true;
                     this.Close();
                 }
             }

@@ -272,15 +272,17 @@ namespace CartoonArtBatch
                     // Read on the UI thread here, because the worker task cannot touch the
                     // TextBox.
                     string outFolder = this.txtOutputPath.Text;
+                    // Works on a copy, taken here on the UI thread, so Remove or Clear on _images
+                    // during the batch cannot change the list being enumerated. The ImageFile
+                    // objects themselves are shared, so progress set on them still shows in the
+                    // grid.
+                    List<ImageFile> images = new List<ImageFile>(_images);
                     Task.Factory.StartNew(() =>
                     {
+                        bool failed = false;
                         try
                         {
-                            // Works on a copy, so Remove or Clear on _images during the batch
-                            // cannot change the list being enumerated. The ImageFile objects
-                            // themselves are shared, so progress set on them still shows in the
-                            // grid.
-                            ProcessImages(new List<ImageFile>(_images), outFolder, window.EffectType, (percentComplete) =>
+                            ProcessImages(images, outFolder, window.EffectType, (percentComplete) =>
                             {
                                 // Progress callbacks arrive on the worker thread and are
                                 // marshalled to the dispatcher before touching any control.
@@ -312,13 +314,19 @@ namespace CartoonArtBatch
                         }
                         catch (Exception ex)
                         {
+                            failed = true;
                             MessageBox.Show(ex.Message);
                         }
 
-                        // Queued whether or not ProcessImages threw.
+                        // Queued whether or not ProcessImages threw; a failed batch shows only its
+                        // error.
                         this.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            if (Secure.Instance.IsRegistered == ApplicationStat.Registered)
+                            if (failed)
+                            {
+                                progressbartext.Visibility = Visibility.Collapsed;
+                            }
+                            else if (Secure.Instance.IsRegistered == ApplicationStat.Registered)
                             {
                                 MessageBox.Show("Converted successfully!", "Converted Successfully", MessageBoxButton.OK, MessageBoxImage.Information);
                                 progressbartext.Visibility = Visibility.Collapsed;
@@ -348,6 +356,10 @@ namespace CartoonArtBatch
 
                         }), null);
                     });
+                }
+                else
+                {
+                    progressbartext.Visibility = Visibility.Collapsed;
                 }
             }
         }
@@ -723,6 +735,7 @@ namespace CartoonArtBatch
             {
                 try
                 {
+                    Directory.Delete(tempPath, true);
                 }
                 catch (Exception)
                 {
@@ -827,7 +840,7 @@ namespace CartoonArtBatch
 
         private void OnOpenFileClick(object sender, RoutedEventArgs e)
         {
-            ImageFile image = _images.ElementAt(datagrid.SelectedIndex);
+            ImageFile image = (ImageFile)((Button)sender).DataContext;
             string url = image.OutputFileName;
             // Process.Start with a file path opens the file in the program the shell associates
             // with its extension.
