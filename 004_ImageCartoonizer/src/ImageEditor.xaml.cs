@@ -38,7 +38,8 @@ namespace ImageCartoonizer
         public ImageEditor()
         {
             InitializeComponent();
-            drawingCanvas.SetBackground("C:\\Users\\Public\\Pictures\\Sample Pictures\\testimage.png");
+            if (File.Exists("C:\\Users\\Public\\Pictures\\Sample Pictures\\testimage.png"))
+                drawingCanvas.SetBackground("C:\\Users\\Public\\Pictures\\Sample Pictures\\testimage.png");
         }
 
         public ImageEditor(ImageFile imageFile)
@@ -117,15 +118,19 @@ namespace ImageCartoonizer
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
+            if (_imageFile == null)
+            {
+                MessageBox.Show("Please Add Image First.");
+                return;
+            }
             // This is only valid on a window opened with ShowDialog; otherwise WPF throws
             // InvalidOperationException.
             this.DialogResult = true;
             Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "Cartoonizer"));
-            // The copy is always named .jpg in %TEMP%\Cartoonizer, but the format passed is the
+            // The copy in %TEMP%\Cartoonizer keeps the source's name, and the format passed is the
             // source extension in lower case. For example, "photo.PNG" is written to
-            // "...\Cartoonizer\photo.jpg" with ".png". Sources sharing a base name overwrite each
-            // other.
-            string filepaht = Path.Combine(Path.GetTempPath(), "Cartoonizer", Path.GetFileNameWithoutExtension(_imageFile.ActualFilePath) + ".jpg");
+            // "...\Cartoonizer\photo.PNG" as PNG. Sources sharing a name overwrite each other.
+            string filepaht = Path.Combine(Path.GetTempPath(), "Cartoonizer", Path.GetFileName(_imageFile.ActualFilePath));
             drawingCanvas.ExportToImage(new Uri(filepaht), Path.GetExtension(_imageFile.ActualFilePath).ToLower());
             // From here on, ActualFilePath points at the edited copy.
             _imageFile.ActualFilePath = filepaht;
@@ -238,9 +243,9 @@ namespace ImageCartoonizer
         {
             drawingCanvas.UnselectAll();
             Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "Cartoonizer"));
-            // This follows the same naming rule as the Apply button: the output is always .jpg, in
-            // the format of the source extension.
-            string filepaht = Path.Combine(Path.GetTempPath(), "Cartoonizer", Path.GetFileNameWithoutExtension(_imageFile.ActualFilePath) + ".jpg");
+            // This follows the same naming rule as the Apply button: the source's name, in the
+            // format of the source extension.
+            string filepaht = Path.Combine(Path.GetTempPath(), "Cartoonizer", Path.GetFileName(_imageFile.ActualFilePath));
             drawingCanvas.ExportToImage(new Uri(filepaht), Path.GetExtension(_imageFile.ActualFilePath).ToLower());
             _imageFile.ActualFilePath = filepaht;
         }
