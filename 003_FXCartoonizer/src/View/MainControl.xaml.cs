@@ -399,7 +399,8 @@ namespace FXCartoonizer.View
                     "You can unlock it by purchasing the full version from imagefx-store.example",
                     "Effect locked :(");
                 }
-                else
+                // As for Reset and Undo, nothing is converted before an image has been opened.
+                else if (lastOpened != null)
                 {
                     // The Visible assignment has to come after ApplyEffect, because ApplyEffect
                     // calls SetProgressBarVisibility, which hides this block.
@@ -503,10 +504,10 @@ namespace FXCartoonizer.View
             var myEncoderParameter = new EncoderParameter(myEncoder, 80L);
             myEncoderParameters.Param[0] = myEncoderParameter;
 
-            // The source is final_saved.jpg in the temp folder, not the canvas. The output is
-            // always JPEG-encoded, whatever extension the chosen name has.
-            Bitmap bitmap = new Bitmap(Path.GetTempPath() + "final_saved.jpg");
-            bitmap.Save(fileName, ImageFormat.Jpeg);
+            // The source is the canvas as shown. The output is always JPEG-encoded at quality 80,
+            // whatever extension the chosen name has.
+            System.Drawing.Image bitmap = drawingCanvas.ExportToImage();
+            bitmap.Save(fileName, jgpEncoder, myEncoderParameters);
             bitmap.Dispose();
 
         }
@@ -607,9 +608,21 @@ namespace FXCartoonizer.View
                                   // MainExecutablesPath, which stays null until the first
                                   // InitCartoonizer call. Running it on this worker thread keeps
                                   // the first-run file staging off the UI thread.
-                                  InitCartoonizer();
-                                  CartoonizeHelper.CartoonizeImage(MainExecutablesPath, tempS,
-                                                                   effectId, GetImageMagicExecutablePath());
+                                  try
+                                  {
+                                      InitCartoonizer();
+                                      CartoonizeHelper.CartoonizeImage(MainExecutablesPath, tempS,
+                                                                       effectId, GetImageMagicExecutablePath());
+                                  }
+                                  catch (Exception ex)
+                                  {
+                                      // A failed conversion ends the progress poll and shows its
+                                      // error in place of a result.
+                                      Completed = true;
+                                      Dispatcher.BeginInvoke(new Action(() => SetProgressBarVisibility(Visibility.Hidden, null, false)));
+                                      MessageBox.Show(ex.Message);
+                                      return;
+                                  }
 
                                   // Both callbacks go to the UI thread at the same priority, so
                                   // they run in the order posted. The new background is in place
@@ -702,8 +715,10 @@ namespace FXCartoonizer.View
         /// <summary>
         /// Stages the bundled tool files into %TEMP%\FMainExecutablesPath once per process, guarded
         /// by the static IS_INITIALIZED. Every copy overwrites. A missing source file throws and
-        /// leaves IS_INITIALIZED false, so the next call tries the whole copy again.
+        /// leaves IS_INITIALIZED false, so the next call tries the whole copy again. Calls from
+        /// several threads run one at a time.
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private static void InitCartoonizer()
         {
             //copy exe & dlls
@@ -721,10 +736,10 @@ namespace FXCartoonizer.View
                     Directory.CreateDirectory(MainExecutablesPath);
                 }
 
-                // More than 10 files in the staging folder counts as already staged, so nothing is
-                // copied. A folder holding 11 or more files is treated as complete whatever those
-                // files are.
-                if (Directory.GetFiles(MainExecutablesPath).Count() > 10)
+                // More than 10 files in the staging folder, the last one staged (sRGB.icm) among
+                // them, counts as already staged, so nothing is copied. A run that failed midway
+                // left no sRGB.icm, so the whole copy is tried again.
+                if (Directory.GetFiles(MainExecutablesPath).Count() > 10 && File.Exists(MainExecutablesPath + "\\sRGB.icm"))
                 {
 
 
@@ -937,8 +952,8 @@ namespace FXCartoonizer.View
         }
 
         /// <summary>
-        /// Besides showing About, this runs first-time staging on the UI thread and clears
-        /// everything on the canvas.
+        /// Besides showing About, this runs first-time staging on the UI thread and clears the
+        /// canvas's selection.
         /// </summary>
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
@@ -948,7 +963,7 @@ namespace FXCartoonizer.View
 
             Dispatcher.BeginInvoke(new Action(() =>
             {
-                drawingCanvas.DeleteAll();
+                drawingCanvas.UnselectAll();
 
                 MemoryManage.minimizeMemory();
             }));
@@ -1011,14 +1026,17 @@ namespace FXCartoonizer.View
         }
 
         /// <summary>
-        /// Image.FromStream needs the stream open for the image's whole lifetime, so it is not
-        /// closed here. FileShare.ReadWrite lets the file be opened while another process has it
-        /// open for writing. Passing false for validateImageData skips full validation on load.
+        /// Image.FromStream needs the stream open for the image's whole lifetime, so it reads a
+        /// copy in memory and the file is closed here. FileShare.ReadWrite lets the file be opened
+        /// while another process has it open for writing. Passing false for validateImageData
+        /// skips full validation on load.
         /// </summary>
         public System.Drawing.Image OpenImage(string previewFile)
         {
-            var fileStream = new FileStream(previewFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            return System.Drawing.Image.FromStream(fileStream, false, false);
+            var memoryStream = new MemoryStream();
+            using (var fileStream = new FileStream(previewFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                fileStream.CopyTo(memoryStream);
+            return System.Drawing.Image.FromStream(memoryStream, false, false);
         }
 
         internal void ShowOpenDialog()
@@ -1073,11 +1091,11 @@ namespace FXCartoonizer.View
                                       width = img.Width;
                                       height = img.Height;
 
-                                      // Widths above 1800 are rescaled to exactly 2800, keeping
+                                      // Widths above 2800 are rescaled to exactly 2800, keeping
                                       // the aspect ratio. 4000x3000 uses a factor of 0.7 and
-                                      // becomes 2800x2100. 2000x1500 uses 1.4 and also becomes
-                                      // 2800x2100. The height is truncated by the int cast.
-                                      if (width > 1800)
+                                      // becomes 2800x2100. The height is truncated by the int
+                                      // cast.
+                                      if (width > 2800)
                                       {
                                           Bitmap bitmap = null;
                                           float percent = 2800 / ((float)width);
@@ -1206,9 +1224,11 @@ namespace FXCartoonizer.View
         {
             var origWidth = Image.Width;
             var origHeight = Image.Height;
+            // Fitted inside the maximum size, keeping the aspect ratio; a smaller image keeps its
+            // size.
+            var ratio = Math.Min(1.0, Math.Min((double)maxWidth / origWidth, (double)maxHeight / origHeight));
 
-
-            var resizeImage = Image.GetThumbnailImage(origWidth, origHeight, null, IntPtr.Zero);
+            var resizeImage = Image.GetThumbnailImage((int)(origWidth * ratio), (int)(origHeight * ratio), null, IntPtr.Zero);
 
 
             return resizeImage;
@@ -1430,17 +1450,18 @@ namespace FXCartoonizer.View
             {
                 FacebookClient client = new FacebookClient(AccessToken);
 
-                FileStream fs = File.OpenRead(ImagePath);
-
-                var task = client.Post("/me/photos", new
+                using (FileStream fs = File.OpenRead(ImagePath))
                 {
-                    message = Status,
-                    file = new FacebookMediaStream
-                        {
-                            ContentType = "image/jpg",
-                            FileName = Path.GetFileName(ImagePath)
-                        }.SetValue(fs)
-                });
+                    var task = client.Post("/me/photos", new
+                    {
+                        message = Status,
+                        file = new FacebookMediaStream
+                            {
+                                ContentType = "image/jpg",
+                                FileName = Path.GetFileName(ImagePath)
+                            }.SetValue(fs)
+                    });
+                }
 
                 return true;
             }
