@@ -361,6 +361,10 @@ namespace ImageCartoonizerPremium.View
                         }
                 }
 
+                // As for Reset and Undo, nothing is converted before a picture has been opened.
+                if((object)lastOpened == null)
+                    return;
+
                 // The Tag value is passed through unchanged as the effect id for the external
                 // conversion.
                 ApplyEffect(effectValue, null);
@@ -419,9 +423,9 @@ namespace ImageCartoonizerPremium.View
         }
 
         /// <summary>
-        /// Copies the fixed file final_ICP_saved.jpg from the temp path, not the canvas. That file
-        /// must already have been produced by a conversion, or the Bitmap constructor throws. The
-        /// output is always JPEG data, whatever extension the user typed.
+        /// Saves the canvas as shown (for the trial, the watermarked result that the save's
+        /// conversion left on it). The output is always JPEG data at quality 80, whatever
+        /// extension the user typed.
         /// </summary>
         private void SaveToFile(string fileName) {
 
@@ -438,10 +442,8 @@ namespace ImageCartoonizerPremium.View
             EncoderParameter myEncoderParameter = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 80L);
             myEncoderParameters.Param[0] = myEncoderParameter;
 
-            // A Bitmap built from a file keeps that file locked until Dispose. Disposing right
-            // after the save releases the temp file for the next conversion.
-            System.Drawing.Bitmap bm = new System.Drawing.Bitmap(Path.GetTempPath() + "final_ICP_saved.jpg");
-            bm.Save(fileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+            System.Drawing.Image bm = drawingCanvas.ExportToImage();
+            bm.Save(fileName, myImageCodecInfo, myEncoderParameters);
             bm.Dispose();
         }
 
@@ -546,10 +548,19 @@ namespace ImageCartoonizerPremium.View
                 // InitCartoonizer must run before the next line reads MainExecutablesPath, because
                 // on first use it creates that folder and fills it. The call runs on the worker
                 // thread, so the first conversion also pays for the file copying.
-                InitCartoonizer();
-                // The canvas is reloaded from tempS below, so the conversion is expected to leave
-                // its result in that same file.
-                CartoonizeHelper.CartoonizeImage(MainExecutablesPath, tempS, effectId, GetImageMagicExecutablePath());
+                try {
+                    InitCartoonizer();
+                    // The canvas is reloaded from tempS below, so the conversion is expected to
+                    // leave its result in that same file.
+                    CartoonizeHelper.CartoonizeImage(MainExecutablesPath, tempS, effectId, GetImageMagicExecutablePath());
+                } catch(Exception ex) {
+                    // A failed conversion ends the progress poll and shows its error in place of a
+                    // result.
+                    Completed = true;
+                    Dispatcher.BeginInvoke(new Action(() => SetProgressBarVisibility(System.Windows.Visibility.Hidden, null, false)));
+                    MessageBox.Show(ex.Message);
+                    return;
+                }
 
                 // Two callbacks queued at the same priority run in order. The canvas therefore
                 // holds the result before the callback a runs in the second one, which for the
@@ -627,8 +638,10 @@ namespace ImageCartoonizerPremium.View
         /// <summary>
         /// Runs once per process; the static flag makes later calls return at once. Each packed
         /// file is copied into a new random folder under the temp path, under the name the tools
-        /// load it by. Overwrite is on, so a rerun replaces files that are already there.
+        /// load it by. Overwrite is on, so a rerun replaces files that are already there. Calls from
+        /// several threads run one at a time, so only the first unpacks.
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private static void InitCartoonizer() {
             if(!IS_INITIALIZED) {
                 string mainPath = GetGmicExecutablePath();
@@ -1032,8 +1045,11 @@ namespace ImageCartoonizerPremium.View
         public static System.Drawing.Image ResizeImage(int maxWidth, int maxHeight, System.Drawing.Image Image) {
             int origWidth = Image.Width;
             int origHeight = Image.Height;
+            // Fitted inside the maximum size, keeping the aspect ratio; a smaller image keeps its
+            // size.
+            double ratio = Math.Min(1.0, Math.Min((double)maxWidth / origWidth, (double)maxHeight / origHeight));
 
-            return Image.GetThumbnailImage(origWidth, origHeight, null, IntPtr.Zero);
+            return Image.GetThumbnailImage((int)(origWidth * ratio), (int)(origHeight * ratio), null, IntPtr.Zero);
         }
 
         /// <summary>
@@ -1059,12 +1075,14 @@ namespace ImageCartoonizerPremium.View
 
         /// <summary>
         /// FileShare.ReadWrite lets the file be opened even while another process has it open for
-        /// writing. The stream is left open because GDI+ reads from it for the whole lifetime of
-        /// the returned Image.
+        /// writing. GDI+ reads from the stream for the whole lifetime of the returned Image, so it
+        /// reads a copy in memory and the file is closed here.
         /// </summary>
         public System.Drawing.Image OpenImage(string previewFile) {
-            System.IO.FileStream fs = new System.IO.FileStream(previewFile, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
-            return System.Drawing.Image.FromStream(fs, false, false);
+            System.IO.MemoryStream ms = new System.IO.MemoryStream();
+            using(System.IO.FileStream fs = new System.IO.FileStream(previewFile, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
+                fs.CopyTo(ms);
+            return System.Drawing.Image.FromStream(ms, false, false);
         }
 
         /// <summary>
@@ -2269,14 +2287,15 @@ namespace ImageCartoonizerPremium.View
         public bool PostImage(string AccessToken, string Status, string ImagePath) {
             try {
                 var fb = new Facebook.FacebookClient(AccessToken);
-                var image = File.OpenRead(ImagePath);
-                var result = fb.Post("/me/photos", new {
-                    message = Status,
-                    source = new Facebook.FacebookMediaStream {
-                        ContentType = "image/jpg",
-                        FileName = Path.GetFileName(ImagePath)
-                    }.SetValue(image)
-                });
+                using(var image = File.OpenRead(ImagePath)) {
+                    var result = fb.Post("/me/photos", new {
+                        message = Status,
+                        source = new Facebook.FacebookMediaStream {
+                            ContentType = "image/jpg",
+                            FileName = Path.GetFileName(ImagePath)
+                        }.SetValue(image)
+                    });
+                }
                 return true;
             } catch {
                 return false;
