@@ -82,7 +82,7 @@ namespace ImageCartoonizerPremium
         /// <summary>
         /// Converts file in place by effect id, with the tools staged in toolsFolder (the edge
         /// pictures lie beside it, in ..\edge) and the frame masks in imFolder. The result is also
-        /// left as final_ICP_saved.jpg in the temp folder, which Save reads. Opening (0) and Apply
+        /// left as final_ICP_saved.jpg in the temp folder. Opening (0) and Apply
         /// (902) also make the toolbox thumbnails from the picture.
         /// </summary>
         public static void CartoonizeImage(string toolsFolder, string file, int effectId, string imFolder)

@@ -68,7 +68,7 @@ namespace FXCartoonizer
         /// <summary>
         /// Converts file in place by effect id, with the tools staged in toolsFolder and the masks
         /// in imFolder. Each step leaves its picture in the working folder, and the result is also
-        /// written to the temp folder as final_saved.jpg, which Save reads.
+        /// written to the temp folder as final_saved.jpg.
         /// </summary>
         public static void CartoonizeImage(string toolsFolder, string file, int effectId, string imFolder)
         {
