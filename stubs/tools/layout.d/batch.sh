@@ -1,4 +1,4 @@
-# ImageCartoonizer (004 + 001): the C32/ (and C64/, which GetGmicExecutablePath may pick) and IM/
+# ImageCartoonizer: the C32/ (and C64/, which GetGmicExecutablePath may pick) and IM/
 # folders under every name that CartoonArtBatch's MainWindow.ProcessImages copies. The tools hand
 # on to Debian's gmic, convert, composite and potrace; the Windows DLLs, configs and data files are
 # blank; the masks under IM/mask/ are small valid placeholder pictures in the format of the name

@@ -1,4 +1,4 @@
-# FXCartoonizer (003): the C32/ and IM/ folders under every name that MainControl.InitCartoonizer
+# FXCartoonizer: the C32/ and IM/ folders under every name that MainControl.InitCartoonizer
 # and ReadDefaultEffect copy. The tools hand on to Debian's gmic, convert, composite and potrace;
 # the Windows DLLs, configs and data files are blank; the pictures that are copied out as .png/.jpg
 # (and read as masks) are small valid placeholder images. Sourced by layout.sh with $out set.

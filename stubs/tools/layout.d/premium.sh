@@ -1,4 +1,4 @@
-# ImageCartoonizerPremium (002): the C32/ and IM/ folders under every name that
+# ImageCartoonizerPremium: the C32/ and IM/ folders under every name that
 # MainControl.InitCartoonizer copies, and the frame masks that its CartoonizeHelper reads from IM/.
 # The tools hand on to Debian's gmic, convert, composite and potrace; the Windows DLLs, configs and
 # data files are blank; the pictures (copied out as .gif/.png/.jpg, or read as masks) are small
