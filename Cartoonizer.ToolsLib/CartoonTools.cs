@@ -29,19 +29,19 @@ namespace Cartoonizer.ToolsLib
         /// <summary>convert input arguments output.</summary>
         public void Convert(string input, string arguments, string output)
         {
-            ToolRunner.Run(toolsFolder, convertExe, ToolRunner.Q(input) + " " + arguments + " " + ToolRunner.Q(output));
+            ToolRunner.Run(toolsFolder, convertExe, ToolRunner.Quote(input) + " " + arguments + " " + ToolRunner.Quote(output));
         }
 
         /// <summary>composite arguments overlay input output: overlay laid over input.</summary>
         public void Composite(string overlay, string input, string arguments, string output)
         {
-            ToolRunner.Run(toolsFolder, compositeExe, arguments + " " + ToolRunner.Q(overlay) + " " + ToolRunner.Q(input) + " " + ToolRunner.Q(output));
+            ToolRunner.Run(toolsFolder, compositeExe, arguments + " " + ToolRunner.Quote(overlay) + " " + ToolRunner.Quote(input) + " " + ToolRunner.Quote(output));
         }
 
         /// <summary>gmic input commands -o output. The commands must leave one image.</summary>
         public void Gmic(string input, string commands, string output)
         {
-            ToolRunner.Run(toolsFolder, gmicExe, ToolRunner.Q(input) + " " + commands + " -o " + ToolRunner.Q(output));
+            ToolRunner.Run(toolsFolder, gmicExe, ToolRunner.Quote(input) + " " + commands + " -o " + ToolRunner.Quote(output));
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace Cartoonizer.ToolsLib
             try
             {
                 Convert(input, "-colorspace Gray ( +clone -blur 0x2 ) +swap -compose divide -composite -threshold 90%", "pbm:" + bitmap);
-                ToolRunner.Run(toolsFolder, potraceExe, "-b pgm -o " + ToolRunner.Q(traced) + " " + ToolRunner.Q(bitmap));
+                ToolRunner.Run(toolsFolder, potraceExe, "-b pgm -o " + ToolRunner.Quote(traced) + " " + ToolRunner.Quote(bitmap));
                 Convert(traced, "", output);
             }
             finally

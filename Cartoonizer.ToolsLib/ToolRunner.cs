@@ -34,7 +34,7 @@ namespace Cartoonizer.ToolsLib
         }
 
         /// <summary>A path or text as one quoted argument.</summary>
-        public static string Q(string path)
+        public static string Quote(string path)
         {
             return "\"" + path + "\"";
         }

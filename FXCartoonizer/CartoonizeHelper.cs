@@ -18,7 +18,7 @@ namespace FXCartoonizer
         /// Picks the overlay by number: below 100 from the colour-effect set, 100 to 199 from the
         /// photo-filter set.
         /// </summary>
-        public static Bitmap GetImae(int p)
+        public static Bitmap GetImage(int p)
         {
             var d = Path.Combine(Path.GetDirectoryName(typeof(CartoonizeHelper).Assembly.Location), "Masks");
 

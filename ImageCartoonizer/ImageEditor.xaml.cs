@@ -258,7 +258,7 @@ namespace ImageCartoonizer
         public void ProcessImages( List<ImageFile> images, string outFolder, int effectType, Action<ImageFile> StartProgressCallback, Action<ImageFile> EndProgressCallback)
         {
             string gmic_dir = GetGmicExecutablePath();
-            string IM_dir = GetImageMagicExecutablePath();
+            string IM_dir = GetImageMagickExecutablePath();
             // Each call makes a new folder under the temp path. The random name has its extension
             // stripped, so it is a bare name. The property is static, so a second call replaces
             // the value any other caller sees.
@@ -342,7 +342,7 @@ namespace ImageCartoonizer
             return System.IO.Path.Combine(strDirectory, "C32");
         }
 
-        private static string GetImageMagicExecutablePath()
+        private static string GetImageMagickExecutablePath()
         {
             string strDirectory = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetAssembly(typeof(ImageEditor)).Location);
             return System.IO.Path.Combine(strDirectory, "IM");

@@ -147,25 +147,25 @@ namespace ImageCartoonizerPremium
                 return "+dither -posterize " + (3 + effectId / 100) + " -modulate 100,130," + (effectId % 100 * 2);
             if (effectId >= 300 && effectId <= 342)
                 return Overlay(Path.Combine(Path.GetDirectoryName(toolsFolder), "edge", (effectId - 300) + ".jpg"), size, "multiply");
-            if (effectId >= 1000 && effectId <= 1000 + AFrogeHelper.FILTERS_COUNT)
+            if (effectId >= 1000 && effectId <= 1000 + AForgeHelper.FILTERS_COUNT)
             {
                 int n = effectId - 1000, s = 1 + n / 10;
                 return string.Format(CultureInfo.InvariantCulture, Filters[n % 10], s, 40 + 5 * s, 30 * s);
             }
-            if ((effectId >= 2000 && effectId < 2000 + AFrogeHelper.COLOR_EFFECTS_COUNT)
-                || (effectId >= 2100 && effectId < 2100 + AFrogeHelper.INSTAGRAM_EFFECTS_COUNT))
+            if ((effectId >= 2000 && effectId < 2000 + AForgeHelper.COLOR_EFFECTS_COUNT)
+                || (effectId >= 2100 && effectId < 2100 + AForgeHelper.INSTAGRAM_EFFECTS_COUNT))
             {
                 string mask = work + "mask" + effectId + ".png";
                 workFiles.Add(mask);
-                using (Bitmap overlay = FXCartoonizer.CartoonizeHelper.GetImae(effectId - 2000))
+                using (Bitmap overlay = FXCartoonizer.CartoonizeHelper.GetImage(effectId - 2000))
                 {
                     overlay.Save(mask, ImageFormat.Png);
                 }
                 return Overlay(mask, size, "over");
             }
-            if (effectId >= 2200 && effectId < 2200 + AFrogeHelper.KIDS_FRAMES_COUNT)
+            if (effectId >= 2200 && effectId < 2200 + AForgeHelper.KIDS_FRAMES_COUNT)
                 return Overlay(Path.Combine(imFolder, "frames", "kids_" + (effectId - 2200) + ".png"), size, "over");
-            if (effectId >= 2300 && effectId < 2300 + AFrogeHelper.VARIOUS_FRAMES_COUNT)
+            if (effectId >= 2300 && effectId < 2300 + AForgeHelper.VARIOUS_FRAMES_COUNT)
                 return Overlay(Path.Combine(imFolder, "frames", "various_" + (effectId - 2300) + ".png"), size, "over");
             throw new ArgumentOutOfRangeException("effectId", effectId, "No such effect.");
         }
@@ -173,7 +173,7 @@ namespace ImageCartoonizerPremium
         /// <summary>The mask stretched to the picture and laid over it with the given compose.</summary>
         private static string Overlay(string mask, Size size, string compose)
         {
-            return "( " + ToolRunner.Q(mask) + " -resize " + size.Width + "x" + size.Height + "! ) -compose " + compose + " -composite";
+            return "( " + ToolRunner.Quote(mask) + " -resize " + size.Width + "x" + size.Height + "! ) -compose " + compose + " -composite";
         }
 
         private static Size SizeOf(string picture)
@@ -197,19 +197,19 @@ namespace ImageCartoonizerPremium
             Size size = SizeOf(thumb);
 
             var filters = new Dictionary<string, int>();
-            for (int n = 0; n <= AFrogeHelper.FILTERS_COUNT; ++n)
+            for (int n = 0; n <= AForgeHelper.FILTERS_COUNT; ++n)
                 filters.Add("e" + (2000 + n), 1000 + n);
 
             var colours = new Dictionary<string, int>();
-            for (int n = 0; n < AFrogeHelper.COLOR_EFFECTS_COUNT; ++n)
+            for (int n = 0; n < AForgeHelper.COLOR_EFFECTS_COUNT; ++n)
                 colours.Add("e" + (10001 + 2 * n), 2000 + n);
-            for (int n = 0; n < AFrogeHelper.INSTAGRAM_EFFECTS_COUNT; ++n)
+            for (int n = 0; n < AForgeHelper.INSTAGRAM_EFFECTS_COUNT; ++n)
                 colours.Add("e" + (10002 + 2 * n), 2100 + n);
 
             var frames = new Dictionary<string, int>();
-            for (int n = 0; n < AFrogeHelper.KIDS_FRAMES_COUNT; ++n)
+            for (int n = 0; n < AForgeHelper.KIDS_FRAMES_COUNT; ++n)
                 frames.Add("e" + (10073 + n), 2200 + n);
-            for (int n = 0; n < AFrogeHelper.VARIOUS_FRAMES_COUNT; ++n)
+            for (int n = 0; n < AForgeHelper.VARIOUS_FRAMES_COUNT; ++n)
                 frames.Add("e" + (10077 + n), 2300 + n);
 
             foreach (var group in new[] { EffectPreviews, filters, colours, frames })
@@ -218,7 +218,7 @@ namespace ImageCartoonizerPremium
                 foreach (var preview in group)
                 {
                     args.Append("( +clone " + Look(preview.Value, size, toolsFolder, imFolder, work, workFiles)
-                        + " -write " + ToolRunner.Q(Path.Combine(path, preview.Key + ".jpg")) + " +delete ) ");
+                        + " -write " + ToolRunner.Quote(Path.Combine(path, preview.Key + ".jpg")) + " +delete ) ");
                 }
                 tools.Convert(thumb, args.ToString(), "null:");
             }

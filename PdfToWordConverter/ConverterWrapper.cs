@@ -25,7 +25,7 @@ namespace PdfToWordConverter
         /// </summary>
         public static void ConvertFile(string pdf, string output, bool trial, string tempPath)
         {
-            string arguments = "-i " + ToolRunner.Q(pdf) + " -o " + ToolRunner.Q(output);
+            string arguments = "-i " + ToolRunner.Quote(pdf) + " -o " + ToolRunner.Quote(output);
             if (trial)
             {
                 arguments += " -first 1 -last 2";

@@ -15,7 +15,7 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using Cartoonizer.ToolsLib;
-using Cartoonizer.ToolsLib.Desginer;
+using Cartoonizer.ToolsLib.Designer;
 using Microsoft.Win32;
 using System.ComponentModel;
 using Facebook;
@@ -612,7 +612,7 @@ namespace FXCartoonizer.View
                                   {
                                       InitCartoonizer();
                                       CartoonizeHelper.CartoonizeImage(MainExecutablesPath, tempS,
-                                                                       effectId, GetImageMagicExecutablePath());
+                                                                       effectId, GetImageMagickExecutablePath());
                                   }
                                   catch (Exception ex)
                                   {
@@ -726,7 +726,7 @@ namespace FXCartoonizer.View
             {
                 //NecessaryFiles
                 string pathGmic = GetGmicExecutablePath();
-                string pathImageMagic = GetImageMagicExecutablePath();
+                string pathImageMagick = GetImageMagickExecutablePath();
                 MainExecutablesPath = Path.Combine(Path.GetTempPath(), "FMainExecutablesPath");
 
                 if (!Directory.Exists(MainExecutablesPath))
@@ -791,138 +791,138 @@ namespace FXCartoonizer.View
 
 
 
-                    File.Copy(pathImageMagic + "\\auto", MainExecutablesPath + "\\automaticktrace.exe", true);
-                    File.Copy(pathImageMagic + "\\auto1", MainExecutablesPath + "\\CORE_RL_hdf_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto2", MainExecutablesPath + "\\CORE_RL_lcms_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto3", MainExecutablesPath + "\\CORE_RL_magick_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto4", MainExecutablesPath + "\\CORE_RL_ttf_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto5", MainExecutablesPath + "\\CORE_RL_xlib_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto6", MainExecutablesPath + "\\delegates.mgk", true);
-                    File.Copy(pathImageMagic + "\\auto7", MainExecutablesPath + "\\fonts.mgk", true);
-                    File.Copy(pathImageMagic + "\\auto8", MainExecutablesPath + "\\IM_MOD_RL_8bim_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto9", MainExecutablesPath + "\\IM_MOD_RL_art_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto10", MainExecutablesPath + "\\IM_MOD_RL_avi_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto11", MainExecutablesPath + "\\IM_MOD_RL_avs_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto12", MainExecutablesPath + "\\IM_MOD_RL_bmp_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto13", MainExecutablesPath + "\\IM_MOD_RL_cmyk_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto14", MainExecutablesPath + "\\IM_MOD_RL_cut_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto15", MainExecutablesPath + "\\IM_MOD_RL_dcm_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto16", MainExecutablesPath + "\\IM_MOD_RL_dps_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto17", MainExecutablesPath + "\\IM_MOD_RL_dpx_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto18", MainExecutablesPath + "\\IM_MOD_RL_ept_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto19", MainExecutablesPath + "\\IM_MOD_RL_fax_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto20", MainExecutablesPath + "\\IM_MOD_RL_fits_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto21", MainExecutablesPath + "\\IM_MOD_RL_fpx_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto22", MainExecutablesPath + "\\IM_MOD_RL_gif_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto23", MainExecutablesPath + "\\IM_MOD_RL_gradient_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto24", MainExecutablesPath + "\\IM_MOD_RL_gray_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto25", MainExecutablesPath + "\\IM_MOD_RL_hdf_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto26", MainExecutablesPath + "\\IM_MOD_RL_histogram_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto27", MainExecutablesPath + "\\IM_MOD_RL_html_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto28", MainExecutablesPath + "\\IM_MOD_RL_icm_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto29", MainExecutablesPath + "\\IM_MOD_RL_icon_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto30", MainExecutablesPath + "\\IM_MOD_RL_iptc_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto31", MainExecutablesPath + "\\IM_MOD_RL_jbig_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto32", MainExecutablesPath + "\\IM_MOD_RL_jpeg_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto33", MainExecutablesPath + "\\IM_MOD_RL_label_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto34", MainExecutablesPath + "\\IM_MOD_RL_logo_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto35", MainExecutablesPath + "\\IM_MOD_RL_map_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto36", MainExecutablesPath + "\\IM_MOD_RL_matte_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto37", MainExecutablesPath + "\\IM_MOD_RL_miff_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto38", MainExecutablesPath + "\\IM_MOD_RL_mono_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto39", MainExecutablesPath + "\\IM_MOD_RL_mpc_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto40", MainExecutablesPath + "\\IM_MOD_RL_mtv_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto41", MainExecutablesPath + "\\IM_MOD_RL_mvg_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto42", MainExecutablesPath + "\\IM_MOD_RL_null_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto43", MainExecutablesPath + "\\IM_MOD_RL_pcd_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto44", MainExecutablesPath + "\\IM_MOD_RL_pcl_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto45", MainExecutablesPath + "\\IM_MOD_RL_pcx_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto46", MainExecutablesPath + "\\IM_MOD_RL_pdb_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto47", MainExecutablesPath + "\\IM_MOD_RL_pdf_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto48", MainExecutablesPath + "\\IM_MOD_RL_pict_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto49", MainExecutablesPath + "\\IM_MOD_RL_pix_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto50", MainExecutablesPath + "\\IM_MOD_RL_plasma_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto51", MainExecutablesPath + "\\IM_MOD_RL_png_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto52", MainExecutablesPath + "\\IM_MOD_RL_pnm_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto53", MainExecutablesPath + "\\IM_MOD_RL_preview_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto54", MainExecutablesPath + "\\IM_MOD_RL_ps2_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto55", MainExecutablesPath + "\\IM_MOD_RL_ps3_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto56", MainExecutablesPath + "\\IM_MOD_RL_psd_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto57", MainExecutablesPath + "\\IM_MOD_RL_ps_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto58", MainExecutablesPath + "\\IM_MOD_RL_pwp_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto59", MainExecutablesPath + "\\IM_MOD_RL_rgb_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto60", MainExecutablesPath + "\\IM_MOD_RL_rla_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto61", MainExecutablesPath + "\\IM_MOD_RL_rle_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto62", MainExecutablesPath + "\\IM_MOD_RL_sct_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto63", MainExecutablesPath + "\\IM_MOD_RL_sfw_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto64", MainExecutablesPath + "\\IM_MOD_RL_sgi_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto65", MainExecutablesPath + "\\IM_MOD_RL_stegano_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto66", MainExecutablesPath + "\\IM_MOD_RL_sun_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto67", MainExecutablesPath + "\\IM_MOD_RL_svg_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto68", MainExecutablesPath + "\\IM_MOD_RL_tga_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto69", MainExecutablesPath + "\\IM_MOD_RL_tiff_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto70", MainExecutablesPath + "\\IM_MOD_RL_tile_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto71", MainExecutablesPath + "\\IM_MOD_RL_tim_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto72", MainExecutablesPath + "\\IM_MOD_RL_ttf_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto73", MainExecutablesPath + "\\IM_MOD_RL_txt_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto74", MainExecutablesPath + "\\IM_MOD_RL_uil_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto75", MainExecutablesPath + "\\IM_MOD_RL_url_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto76", MainExecutablesPath + "\\IM_MOD_RL_uyvy_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto77", MainExecutablesPath + "\\IM_MOD_RL_vicar_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto78", MainExecutablesPath + "\\IM_MOD_RL_vid_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto79", MainExecutablesPath + "\\IM_MOD_RL_viff_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto80", MainExecutablesPath + "\\IM_MOD_RL_wbmp_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto81", MainExecutablesPath + "\\IM_MOD_RL_wmf_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto82", MainExecutablesPath + "\\IM_MOD_RL_wpg_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto83", MainExecutablesPath + "\\IM_MOD_RL_xbm_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto84", MainExecutablesPath + "\\IM_MOD_RL_xc_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto85", MainExecutablesPath + "\\IM_MOD_RL_xpm_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto86", MainExecutablesPath + "\\IM_MOD_RL_xwd_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto87", MainExecutablesPath + "\\IM_MOD_RL_x_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto88", MainExecutablesPath + "\\IM_MOD_RL_yuv_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto89", MainExecutablesPath + "\\LIBR_RL_BZLIB_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto90", MainExecutablesPath + "\\LIBR_RL_FPXjpeg_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto91", MainExecutablesPath + "\\LIBR_RL_FPX_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto92", MainExecutablesPath + "\\LIBR_RL_JBIG_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto93", MainExecutablesPath + "\\LIBR_RL_JPEG_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto94", MainExecutablesPath + "\\LIBR_RL_PNG_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto95", MainExecutablesPath + "\\LIBR_RL_TIFF_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto96", MainExecutablesPath + "\\LIBR_RL_ZLIB_.dll", true);
-                    File.Copy(pathImageMagic + "\\auto97", MainExecutablesPath + "\\magic.mgk", true);
-                    File.Copy(pathImageMagic + "\\auto98", MainExecutablesPath + "\\modules.mgk", true);
-                    File.Copy(pathImageMagic + "\\auto99", MainExecutablesPath + "\\COPYING.LIB", true);
-                    File.Copy(pathImageMagic + "\\auto100", MainExecutablesPath + "\\msvcp70.dll", true);
-                    File.Copy(pathImageMagic + "\\auto101", MainExecutablesPath + "\\msvcr70.dll", true);
-                    File.Copy(pathImageMagic + "\\auto102", MainExecutablesPath + "\\pstoedit.dll", true);
-                    File.Copy(pathImageMagic + "\\auto103", MainExecutablesPath + "\\stddrivers.dll", true);
+                    File.Copy(pathImageMagick + "\\auto", MainExecutablesPath + "\\automaticktrace.exe", true);
+                    File.Copy(pathImageMagick + "\\auto1", MainExecutablesPath + "\\CORE_RL_hdf_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto2", MainExecutablesPath + "\\CORE_RL_lcms_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto3", MainExecutablesPath + "\\CORE_RL_magick_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto4", MainExecutablesPath + "\\CORE_RL_ttf_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto5", MainExecutablesPath + "\\CORE_RL_xlib_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto6", MainExecutablesPath + "\\delegates.mgk", true);
+                    File.Copy(pathImageMagick + "\\auto7", MainExecutablesPath + "\\fonts.mgk", true);
+                    File.Copy(pathImageMagick + "\\auto8", MainExecutablesPath + "\\IM_MOD_RL_8bim_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto9", MainExecutablesPath + "\\IM_MOD_RL_art_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto10", MainExecutablesPath + "\\IM_MOD_RL_avi_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto11", MainExecutablesPath + "\\IM_MOD_RL_avs_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto12", MainExecutablesPath + "\\IM_MOD_RL_bmp_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto13", MainExecutablesPath + "\\IM_MOD_RL_cmyk_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto14", MainExecutablesPath + "\\IM_MOD_RL_cut_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto15", MainExecutablesPath + "\\IM_MOD_RL_dcm_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto16", MainExecutablesPath + "\\IM_MOD_RL_dps_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto17", MainExecutablesPath + "\\IM_MOD_RL_dpx_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto18", MainExecutablesPath + "\\IM_MOD_RL_ept_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto19", MainExecutablesPath + "\\IM_MOD_RL_fax_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto20", MainExecutablesPath + "\\IM_MOD_RL_fits_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto21", MainExecutablesPath + "\\IM_MOD_RL_fpx_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto22", MainExecutablesPath + "\\IM_MOD_RL_gif_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto23", MainExecutablesPath + "\\IM_MOD_RL_gradient_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto24", MainExecutablesPath + "\\IM_MOD_RL_gray_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto25", MainExecutablesPath + "\\IM_MOD_RL_hdf_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto26", MainExecutablesPath + "\\IM_MOD_RL_histogram_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto27", MainExecutablesPath + "\\IM_MOD_RL_html_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto28", MainExecutablesPath + "\\IM_MOD_RL_icm_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto29", MainExecutablesPath + "\\IM_MOD_RL_icon_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto30", MainExecutablesPath + "\\IM_MOD_RL_iptc_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto31", MainExecutablesPath + "\\IM_MOD_RL_jbig_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto32", MainExecutablesPath + "\\IM_MOD_RL_jpeg_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto33", MainExecutablesPath + "\\IM_MOD_RL_label_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto34", MainExecutablesPath + "\\IM_MOD_RL_logo_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto35", MainExecutablesPath + "\\IM_MOD_RL_map_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto36", MainExecutablesPath + "\\IM_MOD_RL_matte_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto37", MainExecutablesPath + "\\IM_MOD_RL_miff_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto38", MainExecutablesPath + "\\IM_MOD_RL_mono_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto39", MainExecutablesPath + "\\IM_MOD_RL_mpc_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto40", MainExecutablesPath + "\\IM_MOD_RL_mtv_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto41", MainExecutablesPath + "\\IM_MOD_RL_mvg_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto42", MainExecutablesPath + "\\IM_MOD_RL_null_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto43", MainExecutablesPath + "\\IM_MOD_RL_pcd_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto44", MainExecutablesPath + "\\IM_MOD_RL_pcl_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto45", MainExecutablesPath + "\\IM_MOD_RL_pcx_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto46", MainExecutablesPath + "\\IM_MOD_RL_pdb_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto47", MainExecutablesPath + "\\IM_MOD_RL_pdf_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto48", MainExecutablesPath + "\\IM_MOD_RL_pict_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto49", MainExecutablesPath + "\\IM_MOD_RL_pix_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto50", MainExecutablesPath + "\\IM_MOD_RL_plasma_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto51", MainExecutablesPath + "\\IM_MOD_RL_png_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto52", MainExecutablesPath + "\\IM_MOD_RL_pnm_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto53", MainExecutablesPath + "\\IM_MOD_RL_preview_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto54", MainExecutablesPath + "\\IM_MOD_RL_ps2_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto55", MainExecutablesPath + "\\IM_MOD_RL_ps3_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto56", MainExecutablesPath + "\\IM_MOD_RL_psd_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto57", MainExecutablesPath + "\\IM_MOD_RL_ps_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto58", MainExecutablesPath + "\\IM_MOD_RL_pwp_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto59", MainExecutablesPath + "\\IM_MOD_RL_rgb_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto60", MainExecutablesPath + "\\IM_MOD_RL_rla_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto61", MainExecutablesPath + "\\IM_MOD_RL_rle_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto62", MainExecutablesPath + "\\IM_MOD_RL_sct_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto63", MainExecutablesPath + "\\IM_MOD_RL_sfw_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto64", MainExecutablesPath + "\\IM_MOD_RL_sgi_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto65", MainExecutablesPath + "\\IM_MOD_RL_stegano_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto66", MainExecutablesPath + "\\IM_MOD_RL_sun_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto67", MainExecutablesPath + "\\IM_MOD_RL_svg_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto68", MainExecutablesPath + "\\IM_MOD_RL_tga_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto69", MainExecutablesPath + "\\IM_MOD_RL_tiff_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto70", MainExecutablesPath + "\\IM_MOD_RL_tile_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto71", MainExecutablesPath + "\\IM_MOD_RL_tim_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto72", MainExecutablesPath + "\\IM_MOD_RL_ttf_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto73", MainExecutablesPath + "\\IM_MOD_RL_txt_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto74", MainExecutablesPath + "\\IM_MOD_RL_uil_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto75", MainExecutablesPath + "\\IM_MOD_RL_url_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto76", MainExecutablesPath + "\\IM_MOD_RL_uyvy_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto77", MainExecutablesPath + "\\IM_MOD_RL_vicar_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto78", MainExecutablesPath + "\\IM_MOD_RL_vid_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto79", MainExecutablesPath + "\\IM_MOD_RL_viff_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto80", MainExecutablesPath + "\\IM_MOD_RL_wbmp_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto81", MainExecutablesPath + "\\IM_MOD_RL_wmf_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto82", MainExecutablesPath + "\\IM_MOD_RL_wpg_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto83", MainExecutablesPath + "\\IM_MOD_RL_xbm_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto84", MainExecutablesPath + "\\IM_MOD_RL_xc_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto85", MainExecutablesPath + "\\IM_MOD_RL_xpm_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto86", MainExecutablesPath + "\\IM_MOD_RL_xwd_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto87", MainExecutablesPath + "\\IM_MOD_RL_x_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto88", MainExecutablesPath + "\\IM_MOD_RL_yuv_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto89", MainExecutablesPath + "\\LIBR_RL_BZLIB_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto90", MainExecutablesPath + "\\LIBR_RL_FPXjpeg_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto91", MainExecutablesPath + "\\LIBR_RL_FPX_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto92", MainExecutablesPath + "\\LIBR_RL_JBIG_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto93", MainExecutablesPath + "\\LIBR_RL_JPEG_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto94", MainExecutablesPath + "\\LIBR_RL_PNG_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto95", MainExecutablesPath + "\\LIBR_RL_TIFF_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto96", MainExecutablesPath + "\\LIBR_RL_ZLIB_.dll", true);
+                    File.Copy(pathImageMagick + "\\auto97", MainExecutablesPath + "\\magic.mgk", true);
+                    File.Copy(pathImageMagick + "\\auto98", MainExecutablesPath + "\\modules.mgk", true);
+                    File.Copy(pathImageMagick + "\\auto99", MainExecutablesPath + "\\COPYING.LIB", true);
+                    File.Copy(pathImageMagick + "\\auto100", MainExecutablesPath + "\\msvcp70.dll", true);
+                    File.Copy(pathImageMagick + "\\auto101", MainExecutablesPath + "\\msvcr70.dll", true);
+                    File.Copy(pathImageMagick + "\\auto102", MainExecutablesPath + "\\pstoedit.dll", true);
+                    File.Copy(pathImageMagick + "\\auto103", MainExecutablesPath + "\\stddrivers.dll", true);
 
-                    File.Copy(pathImageMagic + "\\ct", MainExecutablesPath + "\\ct.exe", true);
-                    File.Copy(pathImageMagic + "\\ct1", MainExecutablesPath + "\\ct1.exe", true);
-                    File.Copy(pathImageMagic + "\\cpst", MainExecutablesPath + "\\cpst.exe", true);
-                    File.Copy(pathImageMagic + "\\ptce", MainExecutablesPath + "\\ptce.exe", true);
+                    File.Copy(pathImageMagick + "\\ct", MainExecutablesPath + "\\ct.exe", true);
+                    File.Copy(pathImageMagick + "\\ct1", MainExecutablesPath + "\\ct1.exe", true);
+                    File.Copy(pathImageMagick + "\\cpst", MainExecutablesPath + "\\cpst.exe", true);
+                    File.Copy(pathImageMagick + "\\ptce", MainExecutablesPath + "\\ptce.exe", true);
 
                     // The "\\../" targets resolve one level above the staging folder. For example,
                     // %TEMP%\FMainExecutablesPath\..\m1.png lands as %TEMP%\m1.png.
-                    File.Copy(pathImageMagic + "\\m1", MainExecutablesPath + "\\../m1.png", true);
-                    File.Copy(pathImageMagic + "\\m7", MainExecutablesPath + "\\../m7.png", true);
-                    File.Copy(pathImageMagic + "\\l1", MainExecutablesPath + "\\../l1.png", true);
-                    File.Copy(pathImageMagic + "\\l2", MainExecutablesPath + "\\../l2.png", true);
-                    File.Copy(pathImageMagic + "\\l3", MainExecutablesPath + "\\../l3.png", true);
-                    File.Copy(pathImageMagic + "\\cartoonize1", MainExecutablesPath + "\\potrace.1", true);
-                    File.Copy(pathImageMagic + "\\cartoonize12589.tis", MainExecutablesPath + "\\colors.xml", true);
-                    File.Copy(pathImageMagic + "\\cartoonize13589.tis", MainExecutablesPath + "\\configure.xml", true);
-                    File.Copy(pathImageMagic + "\\cartoonize14589.tis", MainExecutablesPath + "\\delegates.xml", true);
-                    File.Copy(pathImageMagic + "\\cartoonize15589.tis", MainExecutablesPath + "\\english.xml", true);
-                    File.Copy(pathImageMagic + "\\cartoonize16589.tis", MainExecutablesPath + "\\locale.xml", true);
-                    File.Copy(pathImageMagic + "\\cartoonize17589.tis", MainExecutablesPath + "\\log.xml", true);
-                    File.Copy(pathImageMagic + "\\cartoonize18589.tis", MainExecutablesPath + "\\magic.xml", true);
-                    File.Copy(pathImageMagic + "\\cartoonize19589.tis", MainExecutablesPath + "\\mime.xml", true);
-                    File.Copy(pathImageMagic + "\\cartoonize20589.tis", MainExecutablesPath + "\\thresholds.xml", true);
-                    File.Copy(pathImageMagic + "\\cartoonize21589.tis", MainExecutablesPath + "\\type.xml", true);
-                    File.Copy(pathImageMagic + "\\cartoonize22589.tis", MainExecutablesPath + "\\type-ghostscript.xml", true);
-                    File.Copy(pathImageMagic + "\\cartoonize23589.tis", MainExecutablesPath + "\\sRGB.icm", true);
+                    File.Copy(pathImageMagick + "\\m1", MainExecutablesPath + "\\../m1.png", true);
+                    File.Copy(pathImageMagick + "\\m7", MainExecutablesPath + "\\../m7.png", true);
+                    File.Copy(pathImageMagick + "\\l1", MainExecutablesPath + "\\../l1.png", true);
+                    File.Copy(pathImageMagick + "\\l2", MainExecutablesPath + "\\../l2.png", true);
+                    File.Copy(pathImageMagick + "\\l3", MainExecutablesPath + "\\../l3.png", true);
+                    File.Copy(pathImageMagick + "\\cartoonize1", MainExecutablesPath + "\\potrace.1", true);
+                    File.Copy(pathImageMagick + "\\cartoonize12589.tis", MainExecutablesPath + "\\colors.xml", true);
+                    File.Copy(pathImageMagick + "\\cartoonize13589.tis", MainExecutablesPath + "\\configure.xml", true);
+                    File.Copy(pathImageMagick + "\\cartoonize14589.tis", MainExecutablesPath + "\\delegates.xml", true);
+                    File.Copy(pathImageMagick + "\\cartoonize15589.tis", MainExecutablesPath + "\\english.xml", true);
+                    File.Copy(pathImageMagick + "\\cartoonize16589.tis", MainExecutablesPath + "\\locale.xml", true);
+                    File.Copy(pathImageMagick + "\\cartoonize17589.tis", MainExecutablesPath + "\\log.xml", true);
+                    File.Copy(pathImageMagick + "\\cartoonize18589.tis", MainExecutablesPath + "\\magic.xml", true);
+                    File.Copy(pathImageMagick + "\\cartoonize19589.tis", MainExecutablesPath + "\\mime.xml", true);
+                    File.Copy(pathImageMagick + "\\cartoonize20589.tis", MainExecutablesPath + "\\thresholds.xml", true);
+                    File.Copy(pathImageMagick + "\\cartoonize21589.tis", MainExecutablesPath + "\\type.xml", true);
+                    File.Copy(pathImageMagick + "\\cartoonize22589.tis", MainExecutablesPath + "\\type-ghostscript.xml", true);
+                    File.Copy(pathImageMagick + "\\cartoonize23589.tis", MainExecutablesPath + "\\sRGB.icm", true);
                     //default image file open
-                    File.Copy(pathImageMagic + "\\degrade", MainExecutablesPath + "\\../degrade.jpg", true);
+                    File.Copy(pathImageMagick + "\\degrade", MainExecutablesPath + "\\../degrade.jpg", true);
 
                     IS_INITIALIZED = true;
                 }
@@ -944,7 +944,7 @@ namespace FXCartoonizer.View
         /// <summary>
         /// The IM folder next to this assembly.
         /// </summary>
-        private static string GetImageMagicExecutablePath()
+        private static string GetImageMagickExecutablePath()
         {
             var iMfile = Path.GetDirectoryName(Assembly.GetAssembly(typeof(MainControl)).Location);
 

@@ -438,7 +438,7 @@ namespace CartoonArtBatch
         public void ProcessImages(List<ImageFile> images, string outFolder, int effectType, Action<ImageFile> StartProgressCallback, Action<ImageFile> EndProgressCallback)
         {
             string gmicLocation = GetGmicExecutablePath();
-            string imageMagickLocation = GetImageMagicExecutablePath();
+            string imageMagickLocation = GetImageMagickExecutablePath();
             // The random name yields a new folder on every call. The folder therefore normally
             // starts empty and the copy block below runs for every batch.
             tempPath = System.IO.Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(Path.GetRandomFileName()));// Create random directory
@@ -755,7 +755,7 @@ namespace CartoonArtBatch
                 file.CopyTo(Path.Combine(target.FullName, file.Name));
         }
 
-        private string GetImageMagicExecutablePath()
+        private string GetImageMagickExecutablePath()
         {
             string baseDir = Path.GetDirectoryName(Assembly.GetAssembly(this.GetType()).Location);
             return Path.Combine(baseDir, "IM");

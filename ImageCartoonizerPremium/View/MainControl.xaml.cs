@@ -8,7 +8,7 @@ using System.ComponentModel;
 using System.Windows.Media.Imaging;
 using Silverwiz.Expander;
 using Cartoonizer.ToolsLib;
-using Cartoonizer.ToolsLib.Desginer;
+using Cartoonizer.ToolsLib.Designer;
 using System.IO;
 using System.Diagnostics;
 using Microsoft.Win32;
@@ -194,7 +194,7 @@ namespace ImageCartoonizerPremium.View
 
             // The bound is inclusive, so this makes FILTERS_COUNT + 1 buttons with tags 1000 to
             // 1000 + FILTERS_COUNT. With a count of 61 that is 62 buttons, tagged 1000 to 1061.
-            for(int i = 1000; i <= 1000 + AFrogeHelper.FILTERS_COUNT; ++i) {
+            for(int i = 1000; i <= 1000 + AForgeHelper.FILTERS_COUNT; ++i) {
                 // Filter buttons start with empty images. UpdateIcons fills them by position once
                 // a picture has been converted.
                 Button button = new Button() { Tag = i, Style = toolBoxButtonStyle, Content = new Image() { IsHitTestVisible = false, Stretch = System.Windows.Media.Stretch.Uniform } };
@@ -205,19 +205,19 @@ namespace ImageCartoonizerPremium.View
             // Tags start at 2000, 2100, 2200 and 2300 for the four generated toolboxes. Each count
             // must stay below 100, or its tags run into the next range and button_Click can no
             // longer tell the effects apart.
-            for(int i = 0; i < AFrogeHelper.COLOR_EFFECTS_COUNT; ++i) {
+            for(int i = 0; i < AForgeHelper.COLOR_EFFECTS_COUNT; ++i) {
                 Button button = new Button() { Tag = i + 2000, Style = toolBoxButtonStyle, Content = new Image() { IsHitTestVisible = false, Stretch = System.Windows.Media.Stretch.Uniform } };
                 button.Click += button_Click;
                 toolboxColoreffects.Items.Add(button);
             }
 
-            for(int i = 0; i < AFrogeHelper.INSTAGRAM_EFFECTS_COUNT; ++i) {
+            for(int i = 0; i < AForgeHelper.INSTAGRAM_EFFECTS_COUNT; ++i) {
                 Button button = new Button() { Tag = i + 2100, Style = toolBoxButtonStyle, Content = new Image() { IsHitTestVisible = false, Stretch = System.Windows.Media.Stretch.Uniform } };
                 button.Click += button_Click;
                 toolboxInstagramEffects.Items.Add(button);
             }
 
-            for(int i = 0; i < AFrogeHelper.KIDS_FRAMES_COUNT; ++i) {
+            for(int i = 0; i < AForgeHelper.KIDS_FRAMES_COUNT; ++i) {
                 Button button =
                     new Button()
                     {
@@ -230,7 +230,7 @@ namespace ImageCartoonizerPremium.View
                 toolboxKidsFrames.Items.Add(button);
             }
 
-            for(int i = 0; i < AFrogeHelper.VARIOUS_FRAMES_COUNT; ++i) {
+            for(int i = 0; i < AForgeHelper.VARIOUS_FRAMES_COUNT; ++i) {
                 Button button =
                     new Button()
                     {
@@ -552,7 +552,7 @@ namespace ImageCartoonizerPremium.View
                     InitCartoonizer();
                     // The canvas is reloaded from tempS below, so the conversion is expected to
                     // leave its result in that same file.
-                    CartoonizeHelper.CartoonizeImage(MainExecutablesPath, tempS, effectId, GetImageMagicExecutablePath());
+                    CartoonizeHelper.CartoonizeImage(MainExecutablesPath, tempS, effectId, GetImageMagickExecutablePath());
                 } catch(Exception ex) {
                     // A failed conversion ends the progress poll and shows its error in place of a
                     // result.
@@ -645,7 +645,7 @@ namespace ImageCartoonizerPremium.View
         private static void InitCartoonizer() {
             if(!IS_INITIALIZED) {
                 string mainPath = GetGmicExecutablePath();
-                string imPath = GetImageMagicExecutablePath();
+                string imPath = GetImageMagickExecutablePath();
 
                 // The random file name loses its extension, so the folder is a single plain name
                 // directly under the temp path.
@@ -861,7 +861,7 @@ namespace ImageCartoonizerPremium.View
             return Path.Combine(mainPath, "C32");
         }
 
-        private static string GetImageMagicExecutablePath() {
+        private static string GetImageMagickExecutablePath() {
             // ImageMagick payload files are expected in an "IM" folder next to this assembly.
             string mainPath = Path.GetDirectoryName(Assembly.GetAssembly(typeof(MainControl)).Location);
             return Path.Combine(mainPath, "IM");

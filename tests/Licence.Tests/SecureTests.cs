@@ -3,7 +3,7 @@ using FXCartoonizer;
 using Microsoft.Win32;
 using Xunit;
 
-namespace LicenceTests
+namespace Licence.Tests
 {
     // Runs the product's Secure on a registry key of its own per test; no valid key exists here,
     // so every run is unregistered.

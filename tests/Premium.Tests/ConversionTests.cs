@@ -71,10 +71,10 @@ namespace Premium.Tests
         }
 
         [Fact]
-        public void GetImaePicksColorEffectsBelow100AndInstagramEffectsFrom100()
+        public void GetImagePicksColorEffectsBelow100AndInstagramEffectsFrom100()
         {
-            using (Bitmap colour = FXCartoonizer.CartoonizeHelper.GetImae(3))
-            using (Bitmap photo = FXCartoonizer.CartoonizeHelper.GetImae(103))
+            using (Bitmap colour = FXCartoonizer.CartoonizeHelper.GetImage(3))
+            using (Bitmap photo = FXCartoonizer.CartoonizeHelper.GetImage(103))
             using (var colourMask = new Bitmap(Path.Combine(Bin, "Masks", "ColorEffects", "effect_3.png")))
             using (var photoMask = new Bitmap(Path.Combine(Bin, "Masks", "InstagramEffects", "effect_3.png")))
             {

@@ -6,7 +6,7 @@ namespace ImageCartoonizerPremium
     /// effects 0 to 35, Kids frames 0 to 3 and Various frames 0 to 10; each count stays below 100
     /// so that the tag ranges 2000, 2100, 2200 and 2300 do not run into each other.
     /// </summary>
-    public static class AFrogeHelper
+    public static class AForgeHelper
     {
         public const int FILTERS_COUNT = 61;
         public const int COLOR_EFFECTS_COUNT = 36;

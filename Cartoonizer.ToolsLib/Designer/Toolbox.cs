@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 
-namespace Cartoonizer.ToolsLib.Desginer
+namespace Cartoonizer.ToolsLib.Designer
 {
     /// <summary>
     /// A wrapping panel of the items put in it: buttons that run an effect, or bare images
