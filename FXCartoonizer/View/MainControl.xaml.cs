@@ -77,7 +77,7 @@ namespace FXCartoonizer.View
             InitializeComponent();
         }
 
-        private void btnColorBalance_Click(object sender, RoutedEventArgs e)
+        private void btnTool_Click(object sender, RoutedEventArgs e)
         {
             drawingCanvas.Tool = (ToolType)Enum.Parse(typeof(ToolType), ((ToggleButton)sender).Tag.ToString());
         }
@@ -373,7 +373,7 @@ namespace FXCartoonizer.View
                 // These ids never run from this handler and only show the message. The
                 // registration state is not consulted, and the resize ids 300 to 303 are not in
                 // the list.
-                bool getResults = tag == 3 ||
+                bool isLocked = tag == 3 ||
                                            tag == 5 ||
                                            tag == 6 ||
                                            tag == 7 ||
@@ -392,7 +392,7 @@ namespace FXCartoonizer.View
 
                 
 
-                if (getResults)
+                if (isLocked)
                 {
                     MessageBox.Show(
                     "This effect works only from the full version." + System.Environment.NewLine +
@@ -488,7 +488,7 @@ namespace FXCartoonizer.View
 
         private void SaveToFile(string fileName)
         {
-            var jgpEncoder = GetEncoderInfo("image/jpeg");
+            var jpgEncoder = GetEncoderInfo("image/jpeg");
 
             // Create an Encoder object based on the GUID
             // for the Quality parameter category.
@@ -507,7 +507,7 @@ namespace FXCartoonizer.View
             // The source is the canvas as shown. The output is always JPEG-encoded at quality 80,
             // whatever extension the chosen name has.
             System.Drawing.Image bitmap = drawingCanvas.ExportToImage();
-            bitmap.Save(fileName, jgpEncoder, myEncoderParameters);
+            bitmap.Save(fileName, jpgEncoder, myEncoderParameters);
             bitmap.Dispose();
 
         }
@@ -539,21 +539,19 @@ namespace FXCartoonizer.View
                 {
                 try
                 {
-                    int valuec = 0;
-                   
-                                 valuec = Directory.GetFiles(CartoonizeHelper.path).Count();
+                    int fileCount = Directory.GetFiles(CartoonizeHelper.path).Count();
 
-                    int valuet = 12;
-                    int valueP = valuec * 100 / valuet;
+                    int expectedFileCount = 12;
+                    int percentage = fileCount * 100 / expectedFileCount;
 
-                    if (valueP == 0)
+                    if (percentage == 0)
                     {
                         progressbartext.Text = "\r\n Please wait...\r\n";
                     }
-                    if (valueP > 0 & valueP < 100)
+                    if (percentage > 0 & percentage < 100)
                     {
                         progressbartext.Visibility = Visibility.Visible;
-                        progressbartext.Text = "\r\n Conversion in progress...\r\n Please wait..." + valueP.ToString() + "%\r\n";
+                        progressbartext.Text = "\r\n Conversion in progress...\r\n Please wait..." + percentage.ToString() + "%\r\n";
                     }
                 }
                 catch (Exception ex)
@@ -686,8 +684,8 @@ namespace FXCartoonizer.View
                 progressbartext_Update.Visibility = Visibility.Hidden;
                 ApplyEffectButton.Visibility = Visibility.Visible;
                 Button_Undo.Visibility = Visibility.Visible;
-                MainWindow ops = VisualTreeHelperExtensions.FindAncestor<Window>(this) as MainWindow;
-                ops.SetProgressBarVisibility(Visibility.Visible, "Done", false);
+                MainWindow mainWindow = VisualTreeHelperExtensions.FindAncestor<Window>(this) as MainWindow;
+                mainWindow.SetProgressBarVisibility(Visibility.Visible, "Done", false);
             }
             else
             {
@@ -700,8 +698,8 @@ namespace FXCartoonizer.View
                 ApplyEffectButton.Visibility = Visibility.Visible;
                 Button_Undo.Visibility = Visibility.Visible;
 
-                MainWindow ops = VisualTreeHelperExtensions.FindAncestor<Window>(this) as MainWindow;
-                ops.SetProgressBarVisibility(Visibility.Visible, "Done", false);
+                MainWindow mainWindow = VisualTreeHelperExtensions.FindAncestor<Window>(this) as MainWindow;
+                mainWindow.SetProgressBarVisibility(Visibility.Visible, "Done", false);
             }
 
             if (action != null)
@@ -935,9 +933,9 @@ namespace FXCartoonizer.View
         private static string GetGmicExecutablePath()
         {
 
-            var gmicfile = Path.GetDirectoryName(Assembly.GetAssembly(typeof(MainControl)).Location);
+            var assemblyFolder = Path.GetDirectoryName(Assembly.GetAssembly(typeof(MainControl)).Location);
 
-            return Path.Combine(gmicfile, "C32");
+            return Path.Combine(assemblyFolder, "C32");
 
         }
 
@@ -946,9 +944,9 @@ namespace FXCartoonizer.View
         /// </summary>
         private static string GetImageMagickExecutablePath()
         {
-            var iMfile = Path.GetDirectoryName(Assembly.GetAssembly(typeof(MainControl)).Location);
+            var assemblyFolder = Path.GetDirectoryName(Assembly.GetAssembly(typeof(MainControl)).Location);
 
-            return Path.Combine(iMfile, "IM");
+            return Path.Combine(assemblyFolder, "IM");
         }
 
         /// <summary>
@@ -973,9 +971,9 @@ namespace FXCartoonizer.View
 
         private void ShowAbout()
         {
-            MainWindow ops = VisualTreeHelperExtensions.FindAncestor<Window>(this) as MainWindow;
+            MainWindow mainWindow = VisualTreeHelperExtensions.FindAncestor<Window>(this) as MainWindow;
 
-            ops.ShowAbout();
+            mainWindow.ShowAbout();
         }
 
         /// <summary>
@@ -1001,7 +999,7 @@ namespace FXCartoonizer.View
             drawingCanvas.AdjustBrightness(brightness, contrast, rValue, gValue, bValue);
         }
 
-        private void Slider2_ValueChanged_1(object sender, RoutedPropertyChangedEventArgs<double> e)
+        private void sliderC_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             int rValue = (int)slider1.Value;
             int gValue = (int)slider2.Value;
@@ -1098,10 +1096,10 @@ namespace FXCartoonizer.View
                                       if (width > 2800)
                                       {
                                           Bitmap bitmap = null;
-                                          float percent = 2800 / ((float)width);
-                                          float percentw = (float)(height) * percent;
+                                          float scale = 2800 / ((float)width);
+                                          float scaledHeight = (float)(height) * scale;
 
-                                          height = (int)percentw;
+                                          height = (int)scaledHeight;
                                           if (File.Exists(path))
                                           {
                                               File.Delete(path);
@@ -1130,10 +1128,10 @@ namespace FXCartoonizer.View
                                       {
                                           Bitmap bitmap = null;
 
-                                          float percent = 1024 / ((float)width);
-                                          float percentw = (float)(height) * percent;
+                                          float scale = 1024 / ((float)width);
+                                          float scaledHeight = (float)(height) * scale;
 
-                                          height = (int)percentw;
+                                          height = (int)scaledHeight;
                                           if (File.Exists(path))
                                           {
                                               File.Delete(path);
@@ -1228,10 +1226,7 @@ namespace FXCartoonizer.View
             // size.
             var ratio = Math.Min(1.0, Math.Min((double)maxWidth / origWidth, (double)maxHeight / origHeight));
 
-            var resizeImage = Image.GetThumbnailImage((int)(origWidth * ratio), (int)(origHeight * ratio), null, IntPtr.Zero);
-
-
-            return resizeImage;
+            return Image.GetThumbnailImage((int)(origWidth * ratio), (int)(origHeight * ratio), null, IntPtr.Zero);
         }
 
         /// <summary>
@@ -1240,15 +1235,15 @@ namespace FXCartoonizer.View
         /// </summary>
         public System.Drawing.Image resizeImage(System.Drawing.Image imgToResize, System.Drawing.Size size)
         {
-            int sourceWidth = size.Width;
-            int sourceHeight = size.Height;
+            int targetWidth = size.Width;
+            int targetHeight = size.Height;
 
-            Bitmap b = new Bitmap(sourceWidth, sourceHeight);
-            Graphics g = Graphics.FromImage((System.Drawing.Image)b);
+            Bitmap b = new Bitmap(targetWidth, targetHeight);
+            Graphics g = Graphics.FromImage(b);
             g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
             g.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
 
-            g.DrawImage(imgToResize, 0, 0, sourceWidth, sourceHeight);
+            g.DrawImage(imgToResize, 0, 0, targetWidth, targetHeight);
             g.Dispose();
 
             return b;
@@ -1264,14 +1259,14 @@ namespace FXCartoonizer.View
         private void StackPanel_MouseLeave(object sender, MouseEventArgs e)
         {
             StackPanel stackPanel = sender as StackPanel;
-            ToggleButton tag = stackPanel.Tag as ToggleButton;
+            ToggleButton pin = stackPanel.Tag as ToggleButton;
 
-            Thickness tagg = (Thickness)tag.Tag;
+            Thickness targetMargin = (Thickness)pin.Tag;
 
 
-            if (tag.IsChecked == true)
+            if (pin.IsChecked == true)
             {
-                 ThicknessAnimation ani = new ThicknessAnimation(tagg, new Duration(new TimeSpan(0, 0, 0, 0, 400)), FillBehavior.HoldEnd);
+                 ThicknessAnimation ani = new ThicknessAnimation(targetMargin, new Duration(new TimeSpan(0, 0, 0, 0, 400)), FillBehavior.HoldEnd);
                 ani.BeginTime = new TimeSpan(0, 0, 0, 0, 600);
                 ani.AccelerationRatio = 1;
                 stackPanel.BeginAnimation(MarginProperty, ani);
@@ -1488,8 +1483,8 @@ namespace FXCartoonizer.View
             }
 
             SetProgressBarVisibility(Visibility.Visible, "Done", false);
-            MainWindow ops = VisualTreeHelperExtensions.FindAncestor<Window>(this) as MainWindow;
-            ops.SetProgressBarVisibility(Visibility.Visible, "Done", false);
+            MainWindow mainWindow = VisualTreeHelperExtensions.FindAncestor<Window>(this) as MainWindow;
+            mainWindow.SetProgressBarVisibility(Visibility.Visible, "Done", false);
 
             var image = drawingCanvas.ExportToImage();
             // This local shadows the tempSForUpload field, so sharing is unaffected.
@@ -1571,12 +1566,12 @@ namespace FXCartoonizer.View
                 System.IO.Directory.CreateDirectory(gmicFolder);
             }
 
-            string filePath102 = gmicFolder + "update203.gmic";
-            if (!System.IO.File.Exists(filePath102))
+            string gmicUpdateFile = gmicFolder + "update203.gmic";
+            if (!System.IO.File.Exists(gmicUpdateFile))
             {
                 string pathGmic = GetGmicExecutablePath();
 
-                System.IO.File.Copy(pathGmic + "\\u203g", filePath102, true);
+                System.IO.File.Copy(pathGmic + "\\u203g", gmicUpdateFile, true);
             }
 
             return updateVersion;
