@@ -58,7 +58,7 @@ namespace ImageCartoonizerPremium.View
         /// The button's Tag string must exactly match a ToolType member name, such as "Pointer" or
         /// "Crop". Enum.Parse is case-sensitive here and throws on any other text.
         /// </summary>
-        private void btnColorBalance_Click(object sender, RoutedEventArgs e) {
+        private void btnTool_Click(object sender, RoutedEventArgs e) {
             drawingCanvas.Tool = (ToolType)Enum.Parse(typeof(ToolType), ((ToggleButton)sender).Tag.ToString());
         }
 
@@ -80,7 +80,7 @@ namespace ImageCartoonizerPremium.View
         /// the complete set of adjustments, starting from the same base.
         /// </summary>
         private void Slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e) {
-            int saturaion = (int)slider1.Value;
+            int saturation = (int)slider1.Value;
             int lightness = (int)slider2.Value;
             int hue = (int)slider3.Value;
             // The cast happens before the division, so the -200 to 200 slider becomes -100 to 100,
@@ -88,7 +88,7 @@ namespace ImageCartoonizerPremium.View
             // -1.
             int brightness = (int)sliderB.Value / 2;
             int contrast = (int)sliderC.Value;
-            drawingCanvas.AdjustBrightness(brightness, contrast, saturaion, lightness, hue);
+            drawingCanvas.AdjustBrightness(brightness, contrast, saturation, lightness, hue);
         }
 
         /// <summary>
@@ -410,10 +410,10 @@ namespace ImageCartoonizerPremium.View
                     Button_Undo.Visibility = System.Windows.Visibility.Hidden;
 
                     SetProgressBarVisibility(System.Windows.Visibility.Visible, "Done", false);
-                    var affectid = -1;
+                    var effectId = -1;
                     // The save runs on the UI thread after the conversion and the canvas reload
                     // have finished. This handler returns before the file exists.
-                    ApplyEffect(affectid, () => {
+                    ApplyEffect(effectId, () => {
                         SaveToFile(dlg.FileName);
                     });
                 } else {
@@ -491,14 +491,14 @@ namespace ImageCartoonizerPremium.View
                 // The percentage is the file count over seven, using integer division. For
                 // example, 3 files give 300 / 7 = 42%. At 7 or more files the result is 100 or
                 // higher and the text is left as it was.
-                int process = (int)((count * 100) / files);
+                int percent = (count * 100) / files;
 
-                if(process == 0) {
+                if(percent == 0) {
                     progressbartext.Text = "\r\n Please wait...\r\n";
                 }
-                if((process > 0) && (process < 100)) {
+                if((percent > 0) && (percent < 100)) {
                     progressbartext.Visibility = System.Windows.Visibility.Visible;
-                    progressbartext.Text = "\r\n Conversion in progress...\r\n Please wait..." + process.ToString() + "%\r\n";
+                    progressbartext.Text = "\r\n Conversion in progress...\r\n Please wait..." + percent.ToString() + "%\r\n";
                 }
             }));
         }
@@ -587,8 +587,8 @@ namespace ImageCartoonizerPremium.View
 
                         // In the registered branch, both overlays are hidden and the main window
                         // is then told to show "Done" without the registration window.
-                        MainWindow parent1 = VisualTreeHelperExtensions.FindAncestor<Window>(this) as MainWindow;
-                        parent1.SetProgressBarVisibility(System.Windows.Visibility.Visible, "Done", false);
+                        MainWindow parent = VisualTreeHelperExtensions.FindAncestor<Window>(this) as MainWindow;
+                        parent.SetProgressBarVisibility(System.Windows.Visibility.Visible, "Done", false);
                     } else {
                         // In the trial branch, the main window shows a note that the trial adds a
                         // watermark, together with the registration window.
@@ -898,20 +898,20 @@ namespace ImageCartoonizerPremium.View
         }
 
         private void Slider_ValueChanged_1(object sender, RoutedPropertyChangedEventArgs<double> e) {
-            int saturaion = (int)slider1.Value;
+            int saturation = (int)slider1.Value;
             int lightness = (int)slider2.Value;
             int hue = (int)slider3.Value;
             int brightness = (int)sliderB.Value / 2;
             int contrast = (int)sliderC.Value;
-            drawingCanvas.AdjustBrightness(brightness, contrast, saturaion, lightness, hue);
+            drawingCanvas.AdjustBrightness(brightness, contrast, saturation, lightness, hue);
         }
-        private void Slider2_ValueChanged_1(object sender, RoutedPropertyChangedEventArgs<double> e) {
-            int saturaion = (int)slider1.Value;
+        private void sliderC_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e) {
+            int saturation = (int)slider1.Value;
             int lightness = (int)slider2.Value;
             int hue = (int)slider3.Value;
             int brightness = (int)sliderB.Value / 2;
             int contrast = (int)sliderC.Value;
-            drawingCanvas.AdjustBrightness(brightness, contrast, saturaion, lightness, hue);
+            drawingCanvas.AdjustBrightness(brightness, contrast, saturation, lightness, hue);
         }
 
         private void btnZoomIn_Click(object sender, RoutedEventArgs e) {
@@ -964,8 +964,8 @@ namespace ImageCartoonizerPremium.View
 
                     // Path.Combine with one argument returns the temp path as is. That path ends
                     // with a separator, which the plain string joins with "IgeCP" below rely on.
-                    string IgeCpPath = System.IO.Path.Combine(System.IO.Path.GetTempPath());
-                    MainExecutablesPath1 = IgeCpPath;
+                    string tempPath = System.IO.Path.Combine(System.IO.Path.GetTempPath());
+                    MainExecutablesPath1 = tempPath;
                     if(!System.IO.Directory.Exists(MainExecutablesPath1 + "IgeCP\\tempfiles")) {
                         System.IO.Directory.CreateDirectory(MainExecutablesPath1 + "IgeCP\\tempfiles");
                     }
@@ -1057,20 +1057,20 @@ namespace ImageCartoonizerPremium.View
         /// preserved. The caller owns the returned bitmap and must dispose it.
         /// </summary>
         public System.Drawing.Image resizeImage(System.Drawing.Image imgToResize, System.Drawing.Size size) {
-            int sourceWidth = size.Width;
-            int sourceHeight = size.Height;
+            int targetWidth = size.Width;
+            int targetHeight = size.Height;
 
 
-            System.Drawing.Bitmap b = new System.Drawing.Bitmap(sourceWidth, sourceHeight);
-            System.Drawing.Graphics g = System.Drawing.Graphics.FromImage((System.Drawing.Image)b);
+            System.Drawing.Bitmap b = new System.Drawing.Bitmap(targetWidth, targetHeight);
+            System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(b);
             g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
             g.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
 
-            g.DrawImage(imgToResize, 0, 0, sourceWidth, sourceHeight);
+            g.DrawImage(imgToResize, 0, 0, targetWidth, targetHeight);
 
             g.Dispose();
 
-            return (System.Drawing.Image)b;
+            return b;
         }
 
         /// <summary>
@@ -2208,12 +2208,12 @@ namespace ImageCartoonizerPremium.View
             if(printDlg.ShowDialog() == true) {
                 var image = drawingCanvas.GetImageSource();
                 var visual = new DrawingVisual();
-                using(var drawington = visual.RenderOpen()) {
+                using(var drawingContext = visual.RenderOpen()) {
                     // The offsets centre the image in device-independent units. For example, an
                     // 816-wide printable area and a 600-wide image give X = 108. Math.Max keeps an
                     // oversized image pinned at the top-left corner, and the part beyond the page
                     // is cut off.
-                    drawington.DrawImage(image, new System.Windows.Rect {
+                    drawingContext.DrawImage(image, new System.Windows.Rect {
                         Width = image.Width, Height = image.Height,
                         X = Math.Max(0, ((printDlg.PrintableAreaWidth - image.Width) / 2)),
                         Y = Math.Max(0, (printDlg.PrintableAreaHeight - image.Height) / 2)
