@@ -33,14 +33,14 @@ namespace ImageCartoonizer
         }
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            FrameworkElement titleEk = (FrameworkElement)this.FindName("PART_Title");
+            FrameworkElement title = (FrameworkElement)this.FindName("PART_Title");
             // Zero-star widths on columns 1 and 2 hide both the maximize and restore buttons when
             // the window opens.
             this.gdHeaderButtons.ColumnDefinitions[2].Width = new GridLength(0, GridUnitType.Star);
             this.gdHeaderButtons.ColumnDefinitions[1].Width = new GridLength(0, GridUnitType.Star);
-            if (titleEk != null)
+            if (title != null)
             {
-                titleEk.MouseLeftButtonDown += new MouseButtonEventHandler(title_MouseLeftButtonDown);
+                title.MouseLeftButtonDown += new MouseButtonEventHandler(title_MouseLeftButtonDown);
             }
         }
         private void title_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

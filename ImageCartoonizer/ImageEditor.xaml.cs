@@ -130,10 +130,10 @@ namespace ImageCartoonizer
             // The copy in %TEMP%\Cartoonizer keeps the source's name, and the format passed is the
             // source extension in lower case. For example, "photo.PNG" is written to
             // "...\Cartoonizer\photo.PNG" as PNG. Sources sharing a name overwrite each other.
-            string filepaht = Path.Combine(Path.GetTempPath(), "Cartoonizer", Path.GetFileName(_imageFile.ActualFilePath));
-            drawingCanvas.ExportToImage(new Uri(filepaht), Path.GetExtension(_imageFile.ActualFilePath).ToLower());
+            string filePath = Path.Combine(Path.GetTempPath(), "Cartoonizer", Path.GetFileName(_imageFile.ActualFilePath));
+            drawingCanvas.ExportToImage(new Uri(filePath), Path.GetExtension(_imageFile.ActualFilePath).ToLower());
             // From here on, ActualFilePath points at the edited copy.
-            _imageFile.ActualFilePath = filepaht;
+            _imageFile.ActualFilePath = filePath;
             Close();
         }
 
@@ -221,7 +221,7 @@ namespace ImageCartoonizer
             return img;
         }
 
-        private void btnBrouse_Click(object sender, RoutedEventArgs e)
+        private void btnBrowse_Click(object sender, RoutedEventArgs e)
         {
             System.Windows.Forms.FolderBrowserDialog dlg = new System.Windows.Forms.FolderBrowserDialog();
             System.Windows.Forms.DialogResult result = dlg.ShowDialog();
@@ -245,9 +245,9 @@ namespace ImageCartoonizer
             Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "Cartoonizer"));
             // This follows the same naming rule as the Apply button: the source's name, in the
             // format of the source extension.
-            string filepaht = Path.Combine(Path.GetTempPath(), "Cartoonizer", Path.GetFileName(_imageFile.ActualFilePath));
-            drawingCanvas.ExportToImage(new Uri(filepaht), Path.GetExtension(_imageFile.ActualFilePath).ToLower());
-            _imageFile.ActualFilePath = filepaht;
+            string filePath = Path.Combine(Path.GetTempPath(), "Cartoonizer", Path.GetFileName(_imageFile.ActualFilePath));
+            drawingCanvas.ExportToImage(new Uri(filePath), Path.GetExtension(_imageFile.ActualFilePath).ToLower());
+            _imageFile.ActualFilePath = filePath;
         }
 
         public static string MainExecutablesPath { get; set; }
@@ -308,17 +308,17 @@ namespace ImageCartoonizer
                 // Per-image order is start callback, conversion, one-second pause, then end
                 // callback. Both callbacks run on the calling thread. A null callback throws
                 // NullReferenceException.
-                foreach (ImageFile percentComplet in images)
+                foreach (ImageFile image in images)
                 {
-                    StartProgressCallback(percentComplet);
+                    StartProgressCallback(image);
 
-                    CartoonizeHelper.CartoonizeImage(percentComplet, MainExecutablesPath, percentComplet.ActualFilePath, outFolder, effectType, IM_dir);
+                    CartoonizeHelper.CartoonizeImage(image, MainExecutablesPath, image.ActualFilePath, outFolder, effectType, IM_dir);
 
                     // These pauses add at least 1 s per image plus 0.5 s at the end. Ten images
                     // take at least 10.5 s beyond the conversion time, and the calling thread is
                     // blocked throughout.
                     System.Threading.Thread.Sleep(1000);
-                    EndProgressCallback(percentComplet);
+                    EndProgressCallback(image);
                 }
 
                 System.Threading.Thread.Sleep(500);
@@ -348,19 +348,19 @@ namespace ImageCartoonizer
             return System.IO.Path.Combine(strDirectory, "IM");
         }
 
-        private void StartProgressBar(ImageFile percentComplete, Action StartProgressCallback)
+        private void StartProgressBar(ImageFile image, Action StartProgressCallback)
         {
-            percentComplete.IsVisible = true;
+            image.IsVisible = true;
             Task.Factory.StartNew(() =>
                 {
                     // Progress rises by 4 every 250 ms until it reaches 85 or more. From 0 that is
                     // 22 steps (84 becomes 88), about 5.5 s, ending at 88. The callback runs on a
                     // thread-pool thread.
-                    while (percentComplete.Progress < 85)
+                    while (image.Progress < 85)
                     {
                         StartProgressCallback();
                         System.Threading.Thread.Sleep(250);
-                        percentComplete.Progress += 4;
+                        image.Progress += 4;
                     }
                 });
         }

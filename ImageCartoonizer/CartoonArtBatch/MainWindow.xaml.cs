@@ -93,7 +93,7 @@ namespace CartoonArtBatch
             DragMove();
         }
 
-        #region Window Close Min Max Evnets
+        #region Window Close Min Max Events
 
         /// <summary>
         /// To close window
@@ -205,24 +205,23 @@ namespace CartoonArtBatch
             // FileInfo.Length throws if the file no longer exists, which escapes this click
             // handler.
             long length = new System.IO.FileInfo(s).Length;
-            ImageFile image = new ImageFile()
+            return new ImageFile()
             {
                 ImagePath = s,
                 Size = FileUtil.bytesToSize(length, 2),
                 SizeInBytes = length,
                 FileName = Path.GetFileName(s)
             };
-            return image;
         }
 
         private void datagrid_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The other four columns are fixed at 100+80+100+80 = 364, so File Name takes the
             // rest. For example, a grid 900 wide gives File Name 536.
-            datagrid.Columns[1].Width = (Microsoft.Windows.Controls.DataGridLength)(e.NewSize.Width - 364);
+            datagrid.Columns[1].Width = e.NewSize.Width - 364;
         }
 
-        private void btnBrouse_Click(object sender, RoutedEventArgs e)
+        private void btnBrowse_Click(object sender, RoutedEventArgs e)
         {
             var dlg = new System.Windows.Forms.FolderBrowserDialog();
             // Preselects the path currently shown, otherwise the saved one, otherwise the dialog's
@@ -282,20 +281,20 @@ namespace CartoonArtBatch
                         bool failed = false;
                         try
                         {
-                            ProcessImages(images, outFolder, window.EffectType, (percentComplete) =>
+                            ProcessImages(images, outFolder, window.EffectType, (image) =>
                             {
                                 // Progress callbacks arrive on the worker thread and are
                                 // marshalled to the dispatcher before touching any control.
                                 Dispatcher.BeginInvoke(new Action(() =>
                                 {
-                                    StartProgressBar(percentComplete, () => Dispatcher.BeginInvoke((Action)(() => datagrid.Items.Refresh()), null));
+                                    StartProgressBar(image, () => Dispatcher.BeginInvoke((Action)(() => datagrid.Items.Refresh()), null));
                                 }), null);
-                            }, (percentComplete) => {
+                            }, (image) => {
                                 Dispatcher.BeginInvoke(new Action(() =>
                                 {
                                     // Runs once per image after conversion; setting 100 lets the
                                     // animation loop in StartProgressBar move on to polling.
-                                    percentComplete.Progress = 100;
+                                    image.Progress = 100;
                                     Dispatcher.BeginInvoke(new Action(() =>
                                     {
                                         progressbartext.Visibility = Visibility.Collapsed;
@@ -366,24 +365,24 @@ namespace CartoonArtBatch
 
         #region Progress bar
 
-        private void StartProgressBar(ImageFile percentComplete, Action StartProgressCallback)
+        private void StartProgressBar(ImageFile image, Action StartProgressCallback)
         {
             Task.Factory.StartNew(() =>
             {
-                percentComplete.IsVisible = true;
+                image.IsVisible = true;
                 // Climbs in steps of 20 every 110 ms, so starting from 0 it takes five steps,
                 // about 550 ms, to reach 100. Each step asks the UI thread to refresh the grid,
                 // because ImageFile changes appear only on refresh.
-                while (percentComplete.Progress < 100)
+                while (image.Progress < 100)
                 {
                     StartProgressCallback(); Thread.Sleep(110);
-                    percentComplete.Progress += 20;
+                    image.Progress += 20;
 
 
                 }
                 // Polling continues while Progress stays above 80. In the shown code that ends
                 // only when the batch-end handler on the UI thread resets Progress to 0.
-                while (percentComplete.Progress > 80)
+                while (image.Progress > 80)
                 {
                     // An exception in one polling pass is dropped and the next pass tries again,
                     // for example when the folder disappears between the Exists check and
@@ -678,9 +677,8 @@ namespace CartoonArtBatch
                         File.Copy(imageMagickLocation + @"\" + "mask/frame" + i, tempPath + @"\" + "mask/frame" + i + ".png", true);
                     }
 
-                    int itp = 414;
                     // sp406 to sp414 inclusive, nine files.
-                    for (int i = 406; i <= itp; i++)
+                    for (int i = 406; i <= 414; i++)
                     {
                         File.Copy(imageMagickLocation + @"\" + "mask/sp" + i, tempPath + @"\" + "mask/sp" + i + ".png", true);
                     }
@@ -712,11 +710,8 @@ namespace CartoonArtBatch
                 {
                     StartProgressCallback(image);
 
-                    string outimage = null;
-
-
                     // Images are converted one at a time in list order on the worker thread.
-                    outimage = CartoonizeHelper.CartoonizeImage(image, tempPath, image.ActualFilePath, outFolder, effectType, imageMagickLocation);
+                    string outimage = CartoonizeHelper.CartoonizeImage(image, tempPath, image.ActualFilePath, outFolder, effectType, imageMagickLocation);
 
 
 

@@ -32,25 +32,4 @@ namespace Microsoft.Windows.Controls
     public class DataGridTemplateColumn : System.Windows.Controls.DataGridTemplateColumn
     {
     }
-
-    /// <summary>A column width, convertible from a number of pixels and to WPF's own width.</summary>
-    public struct DataGridLength
-    {
-        private readonly double _value;
-
-        public DataGridLength(double pixels)
-        {
-            _value = pixels;
-        }
-
-        public static implicit operator DataGridLength(double pixels)
-        {
-            return new DataGridLength(pixels);
-        }
-
-        public static implicit operator System.Windows.Controls.DataGridLength(DataGridLength length)
-        {
-            return new System.Windows.Controls.DataGridLength(length._value);
-        }
-    }
 }
