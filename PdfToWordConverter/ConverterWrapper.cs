@@ -5,7 +5,7 @@ using Cartoonizer.ToolsLib;
 namespace PdfToWordConverter
 {
     /// <summary>
-    /// Runs the bundled pdf2doc converter, which ProcessImages stages as convert.exe (with its
+    /// Runs the bundled pdf2doc converter, which ProcessPdfFiles stages as convert.exe (with its
     /// config.ini, pvsdk.ini, DLLs and encoding folder) into a batch's temp folder.
     /// </summary>
     public class ConverterWrapper

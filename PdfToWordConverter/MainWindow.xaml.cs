@@ -29,7 +29,7 @@ namespace PdfToWordConverter
         /// The grid's ItemsSource. It is a plain List with no change notification, so every edit is
         /// followed by Items.Refresh.
         /// </summary>
-        List<PdfFile> _images;
+        List<PdfFile> _pdfFiles;
 
         /// <summary>
         /// pdf.dll takes ANSI strings, so path characters outside the system code page are not
@@ -62,7 +62,7 @@ namespace PdfToWordConverter
 
         public MainWindow()
         {
-            _images = new List<PdfFile>();
+            _pdfFiles = new List<PdfFile>();
             InitializeComponent();
         }
         private bool isMaximized = false;
@@ -71,19 +71,19 @@ namespace PdfToWordConverter
         {
 
             // get the title bar element
-            FrameworkElement thumb = (FrameworkElement)this.FindName("PART_Title");
+            FrameworkElement title = (FrameworkElement)this.FindName("PART_Title");
 
             // Column 2 holds Restore. It starts collapsed, and btnMaximize_Click swaps its width
             // with Maximize's so only one of the two shows.
             gdHeaderButtons.ColumnDefinitions[2].Width = new GridLength(0, GridUnitType.Star);
 
-            if (null != thumb)
+            if (null != title)
             {
                 // add the event handler
-                thumb.MouseLeftButtonDown += new MouseButtonEventHandler(title_MouseLeftButtonDown);
+                title.MouseLeftButtonDown += new MouseButtonEventHandler(title_MouseLeftButtonDown);
             }
 
-            datagrid.ItemsSource = _images;
+            datagrid.ItemsSource = _pdfFiles;
 
             // Trial and Expired both show the register dialog. Afterwards only a state still
             // Expired closes the window; Trial carries on.
@@ -158,7 +158,7 @@ namespace PdfToWordConverter
 
         private void btnClearList_Click(object sender, RoutedEventArgs e)
         {
-            _images.Clear();
+            _pdfFiles.Clear();
             datagrid.Items.Refresh();
         }
 
@@ -166,7 +166,7 @@ namespace PdfToWordConverter
         {
             foreach (var file in datagrid.SelectedItems)
             {
-                _images.Remove((PdfFile)file);
+                _pdfFiles.Remove((PdfFile)file);
             }
             datagrid.Items.Refresh();
         }
@@ -186,10 +186,10 @@ namespace PdfToWordConverter
 
             if (dlg.ShowDialog() == true)
             {
-                foreach (var img in dlg.FileNames)
+                foreach (var fileName in dlg.FileNames)
                 {
 
-                    _images.Add(GetPdfFromFile(img));
+                    _pdfFiles.Add(GetPdfFromFile(fileName));
                 }
             }
 
@@ -201,7 +201,7 @@ namespace PdfToWordConverter
             long size = new System.IO.FileInfo(s).Length;
 
             // New files are checked for conversion and default to the first output type.
-            var pdfFile = new PdfFile
+            return new PdfFile
             {
                 ImagePath = s,
                 FileName = Path.GetFileName(s),
@@ -210,8 +210,6 @@ namespace PdfToWordConverter
                 OutType = 0,
                 IsSelected = true,
             };
-
-            return pdfFile;
         }
 
         private void datagrid_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -221,7 +219,7 @@ namespace PdfToWordConverter
             datagrid.Columns[1].Width = e.NewSize.Width - 447;
         }
 
-        private void btnBrouse_Click(object sender, RoutedEventArgs e)
+        private void btnBrowse_Click(object sender, RoutedEventArgs e)
         {
             var dlg = new System.Windows.Forms.FolderBrowserDialog();
             System.Windows.Forms.DialogResult result = dlg.ShowDialog();
@@ -237,7 +235,7 @@ namespace PdfToWordConverter
             {
                 MessageBox.Show("Please select output path first.");
             }
-            else if (_images.Count == 0)
+            else if (_pdfFiles.Count == 0)
             {
                 MessageBox.Show("Please Add PDF File First.");
             }
@@ -249,7 +247,7 @@ namespace PdfToWordConverter
                 // A copy is converted, so clearing or removing files during the run does not
                 // change the list being enumerated. It is taken here, on the thread that changes
                 // the list.
-                var pdfFiles = new List<PdfFile>(_images);
+                var pdfFiles = new List<PdfFile>(_pdfFiles);
 
                 Task.Factory.StartNew(() =>
                 {
@@ -257,66 +255,65 @@ namespace PdfToWordConverter
                     try
                     {
 
-                        this.ProcessImages(pdfFiles, outFolder, percentComplete =>
+                        this.ProcessPdfFiles(pdfFiles, outFolder, pdfFile =>
                         {
-                            this.StartProgressBar(percentComplete, () =>
+                            this.StartProgressBar(pdfFile, () =>
                             {
                                 this.Dispatcher.BeginInvoke(new Action(() =>
                                 {
-                                    // percentComplete is the PdfFile being converted.
                                     // ContainerFromItem returns null when the row has no generated
                                     // container, and then this tick updates nothing.
-                                    Microsoft.Windows.Controls.DataGridRow row = (Microsoft.Windows.Controls.DataGridRow)datagrid.ItemContainerGenerator.ContainerFromItem(percentComplete);
+                                    Microsoft.Windows.Controls.DataGridRow row = (Microsoft.Windows.Controls.DataGridRow)datagrid.ItemContainerGenerator.ContainerFromItem(pdfFile);
                                     if (null != row)
                                     {
                                         ContentPresenter presenter = datagrid.Columns[4].GetCellContent(row) as ContentPresenter;
-                                        ProgressBar _myProgress = presenter.ContentTemplate.FindName("progress1", presenter) as ProgressBar;
+                                        ProgressBar progressBar = presenter.ContentTemplate.FindName("progress1", presenter) as ProgressBar;
                                         // The bar starts hidden in the cell template and is shown
                                         // on the first tick of a run.
-                                        if (_myProgress.Value == 0)
+                                        if (progressBar.Value == 0)
                                         {
-                                            percentComplete.IsVisible = true;
-                                            _myProgress.SetValue(ProgressBar.VisibilityProperty, System.Windows.Visibility.Visible);
+                                            pdfFile.IsVisible = true;
+                                            progressBar.SetValue(ProgressBar.VisibilityProperty, System.Windows.Visibility.Visible);
                                         }
-                                        percentComplete.Progress += 6;
-                                        _myProgress.Value += 6;
+                                        pdfFile.Progress += 6;
+                                        progressBar.Value += 6;
                                     }
                                 }));
                             });
-                        }, percentComplete =>
+                        }, pdfFile =>
                             {
 
                                 this.Dispatcher.BeginInvoke(new Action(() =>
                                 {
                                     // Progress is set before the row lookup, so the ticking loop
                                     // in StartProgressBar ends even when the row has no container.
-                                    percentComplete.Progress = 100;
-                                    Microsoft.Windows.Controls.DataGridRow row = (Microsoft.Windows.Controls.DataGridRow)datagrid.ItemContainerGenerator.ContainerFromItem(percentComplete);
+                                    pdfFile.Progress = 100;
+                                    Microsoft.Windows.Controls.DataGridRow row = (Microsoft.Windows.Controls.DataGridRow)datagrid.ItemContainerGenerator.ContainerFromItem(pdfFile);
                                     if (null != row)
                                     {
 
                                         ContentPresenter presenter = datagrid.Columns[4].GetCellContent(row) as ContentPresenter;
-                                        ProgressBar _myProgress = presenter.ContentTemplate.FindName("progress1", presenter) as ProgressBar;
+                                        ProgressBar progressBar = presenter.ContentTemplate.FindName("progress1", presenter) as ProgressBar;
 
-                                        percentComplete.Progress += 100;
-                                        _myProgress.Value += 100;
+                                        pdfFile.Progress += 100;
+                                        progressBar.Value += 100;
 
                                         progressbartext.Visibility = System.Windows.Visibility.Hidden;
                                     }
 
                                 }));
-                            }, percentComplete =>
+                            }, pdfFile =>
                             {
 
-                                // Stoped pauses ticking in StartProgressBar while the question is
+                                // Stopped pauses ticking in StartProgressBar while the question is
                                 // open. UseOcr records the answer.
-                                percentComplete.Stoped = true;
-                                MessageBoxResult result = MessageBox.Show("Coudn't generate document, for pdf file " + percentComplete.FileName + " doesn't contain text contents, would you like to use OCR process? with will generate plan text file", "", MessageBoxButton.YesNo, MessageBoxImage.Question);
+                                pdfFile.Stopped = true;
+                                MessageBoxResult result = MessageBox.Show("Coudn't generate document, for pdf file " + pdfFile.FileName + " doesn't contain text contents, would you like to use OCR process? with will generate plan text file", "", MessageBoxButton.YesNo, MessageBoxImage.Question);
                                 if (result == MessageBoxResult.Yes)
                                 {
-                                    percentComplete.UseOcr = true;
+                                    pdfFile.UseOcr = true;
                                 }
-                                percentComplete.Stoped = false;
+                                pdfFile.Stopped = false;
                             });
                     }
                     catch (Exception er)
@@ -353,10 +350,10 @@ namespace PdfToWordConverter
 
                         // Resetting Progress to 0 lets the next run show the bars again and lets
                         // StartProgressBar's loop run, since it needs Progress below 85.
-                        foreach (var iv in _images)
+                        foreach (var pdfFile in _pdfFiles)
                         {
-                            iv.IsVisible = false;
-                            iv.Progress = 0;
+                            pdfFile.IsVisible = false;
+                            pdfFile.Progress = 0;
                         }
 
                         datagrid.Items.Refresh();
@@ -365,16 +362,16 @@ namespace PdfToWordConverter
             }
         }
 
-        private void StartProgressBar(PdfFile percentComplete, Action StartProgressCallback)
+        private void StartProgressBar(PdfFile pdfFile, Action StartProgressCallback)
         {
             Task.Factory.StartNew(() =>
             {
                 // This is timed progress, not real conversion progress. Each tick adds 6, so the
                 // 15th tick lifts Progress from 84 to 90 and the loop ends. The end callback's
                 // Progress = 100 also stops it.
-                while (percentComplete.Progress < 85)
+                while (pdfFile.Progress < 85)
                 {
-                    if (!percentComplete.Stoped)
+                    if (!pdfFile.Stopped)
                     {
                         StartProgressCallback.Invoke();
 
@@ -389,13 +386,13 @@ namespace PdfToWordConverter
                     // Each tick waits SizeInBytes / 2000 ms, but at least 100 ms. A 1,048,576-byte
                     // file waits 524 ms per tick, so 15 ticks take about 7.9 s; a 100 KB file
                     // waits 100 ms per tick.
-                    Thread.Sleep(Math.Max((int)(percentComplete.SizeInBytes / 2000), 100));
+                    Thread.Sleep(Math.Max((int)(pdfFile.SizeInBytes / 2000), 100));
                 }
 
             });
         }
 
-        public void ProcessImages(List<PdfFile> pdfFiles, string outFolder
+        public void ProcessPdfFiles(List<PdfFile> pdfFiles, string outFolder
                         , Action<PdfFile> StartProgressCallback
                         , Action<PdfFile> EndProgressCallback
                         , Action<PdfFile> AskUsingOcr)
@@ -436,17 +433,17 @@ namespace PdfToWordConverter
                     CopyFilesRecursively(new DirectoryInfo(ocrExeFilePath + "\\tessdata"), new DirectoryInfo(ocrTempPath + "\\tessdata"));
                 }
 
-                foreach (PdfFile examplePdfFile in pdfFiles)
+                foreach (PdfFile pdfFile in pdfFiles)
                 {
                     // Unchecked files are skipped. Checked files are converted one after another:
                     // start callback, conversion, then end callback.
-                    if (examplePdfFile.IsSelected)
+                    if (pdfFile.IsSelected)
                     {
-                        StartProgressCallback(examplePdfFile);
+                        StartProgressCallback(pdfFile);
 
-                        this.ConvertPdf(examplePdfFile, examplePdfFile.ActualFilePath, outFolder, tempPath, ocrTempPath, AskUsingOcr);
+                        this.ConvertPdf(pdfFile, pdfFile.ActualFilePath, outFolder, tempPath, ocrTempPath, AskUsingOcr);
 
-                        EndProgressCallback(examplePdfFile);
+                        EndProgressCallback(pdfFile);
                     }
                 }
             }

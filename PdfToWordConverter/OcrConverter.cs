@@ -64,8 +64,7 @@ namespace PdfToWordConverter
             var destination = Path.Combine(outPath, actualFileOnlyName);
             // The TIFF name must match what ConvertToTiff wrote: "scan.pdf" becomes
             // "<temp>\scan.tiff".
-            string s = string.Format("\"{0}\\{1}.tiff\" \"{2}\"", ocrTempPath, actualFileOnlyName, destination);
-            return s;
+            return string.Format("\"{0}\\{1}.tiff\" \"{2}\"", ocrTempPath, actualFileOnlyName, destination);
         }
 
         public static string GetExecutablePath()

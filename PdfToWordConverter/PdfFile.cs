@@ -17,7 +17,7 @@ namespace PdfToWordConverter
         private int _progress;
         private bool _isSelected;
         private bool _isVisible;
-        private bool _stoped;
+        private bool _stopped;
         private bool _useOcr;
 
         public bool IsSelected
@@ -140,15 +140,15 @@ namespace PdfToWordConverter
         /// <summary>
         /// True while a question about this file is open; the timed progress does not tick then.
         /// </summary>
-        public bool Stoped
+        public bool Stopped
         {
             get
             {
-                return _stoped;
+                return _stopped;
             }
             set
             {
-                _stoped = value;
+                _stopped = value;
             }
         }
 

@@ -30,7 +30,7 @@ namespace Pdf.Tests
             return path;
         }
 
-        /// <summary>Stages a tool folder laid out beside the program as ProcessImages does.</summary>
+        /// <summary>Stages a tool folder laid out beside the program as ProcessPdfFiles does.</summary>
         private string Stage(string toolFolder, string subFolder)
         {
             string temp = Directory.CreateDirectory(Path.Combine(_dir, Path.GetRandomFileName())).FullName;

@@ -1,4 +1,4 @@
-# PdfToWordConverter: the Ptool/ folder that ProcessImages stages for ConverterWrapper (the
+# PdfToWordConverter: the Ptool/ folder that ProcessPdfFiles stages for ConverterWrapper (the
 # pdf2doc converter, stand-in stubs/pdf2doc/convert.sh; its configs and DLLs blank) and the Otool/
 # folder that it stages for OcrConverter (Tesseract: Debian's tesseract with a copy of its English
 # data, found in the tessdata folder beside the staged convert.exe). Sourced by layout.sh with $out set.
