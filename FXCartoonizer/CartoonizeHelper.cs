@@ -36,9 +36,7 @@ namespace FXCartoonizer
 
             d = Path.Combine(d, @"effect_" + p.ToString() + ".png");
             // Throws if the file is missing; the caller must dispose the returned bitmap.
-            Bitmap bitmap = new Bitmap(d);
-
-            return bitmap;
+            return new Bitmap(d);
         }
         public static string path
         {
